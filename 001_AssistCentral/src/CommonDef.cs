@@ -1,0 +1,51 @@
+using HcCommon;
+using HCSetupLib;
+using Microsoft.Win32;
+using System.Collections.Generic;
+using System.Runtime.InteropServices.WindowsRuntime;
+using System.Windows.Controls;
+using Fluent;
+using System.Windows;
+using System.Windows.Documents;
+using System.Windows.Media.Animation;
+using System.ServiceProcess;
+using AssistCentral.ASSIST_UTIL;
+using Gma.QrCodeNet.Encoding;
+using Gma.QrCodeNet.Encoding.Windows.Render;
+using DeviceStatus;
+using System.Management;
+using System.Runtime.Remoting.Messaging;
+using DorteRoProductApi;
+
+namespace AssistCentral
+{
+    /// <summary>
+    /// The flag-like fields are strings, so callers have to parse them.
+    /// </summary>
+    public struct regInfo
+    {
+        public string strDownloadUrl;
+        public string strDownloadUrlBackUp;
+        public double dDownloadSize;
+        public string strShowDownload;
+        public string zip_name;
+        public string strIsNeedRestart;
+    }
+    /// <summary>
+    /// nPackageVersion is a string despite its prefix. SupportDeviceList is null in a default value
+    /// until it is assigned.
+    /// </summary>
+    public struct CombineItemInfo
+    {
+        public CombineItemInerface.ICombineItemInfo Info;
+        public int nPackageType;
+        public string nPackageVersion;
+        public List<string> SupportDeviceList;
+    }
+    public struct InstalledApplicationInfo
+    {
+        public string strDisplayName;
+        public string strVersion;
+    }
+  
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using PortalInatallerdll;
+using DeviceStatus;
+using AverSystemInformation;
+using AssistCentral.VIEWMODEL;
+using AssistCentral.VIEW;
+
+namespace AssistCentral.TOOL
+{
+    /// <summary>
+    /// Process-wide state shared between background work and the view models.
+    /// </summary>
+    public class SingletonBackground
+    {
+        #region Variables
+        #region Variables - Public
+        public static DeviceHelper oDeviceHelper = new DeviceHelper();
+        public static List<AVerMediaProductApi.cSupportProduct> oSupportProductList = new List<AVerMediaProductApi.cSupportProduct>();
+        public static List<AVerMediaProductApi.cSupportOsType> oOsList = new List<AVerMediaProductApi.cSupportOsType>();
+        public static List<InstalledApplicationInfo> allCurrentInstallList = new List<InstalledApplicationInfo>();
+        public static List<VersionItemViewModel> targetInstallList = new List<VersionItemViewModel>();
+        /// <summary>
+        /// Not initialised here, so it stays null until something assigns it.
+        /// </summary>
+        public static List<DeviceStatusStruct> currentDeviceList;
+        #endregion
+        #endregion
+    }
+}

@@ -1,0 +1,383 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+using Microsoft.Win32;
+
+using Parser;
+namespace PortalInatallerdll
+{
+    /// <summary>
+    /// Wraps the catalogue parser and turns its entries into AVerUpdateInfoEx lists, one method per
+    /// UpdateType, each sorted newest version first.
+    /// </summary>
+    public class UpdateHelper
+    {
+
+        /// <summary>
+        /// Returns application entries for deviceName; with ShowDownloadOnly set, only entries
+        /// whose ShowDownload flag is true are kept, so the list can be empty.
+        /// </summary>
+        public List<AVerUpdateInfoEx> EnumRECentralVersion(string deviceName, string region, string language, bool IsBeta, bool ShowDownloadOnly)
+        {
+            CUpdateInfoParser parser = new CUpdateInfoParser();
+            List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.AP_CHECK, IsBeta, region, language);
+            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
+            AVerUpdateInfoEx info = new AVerUpdateInfoEx();
+            foreach (var item in lUpdateInfo)
+            {
+                info = new AVerUpdateInfoEx();
+                // InfoType is this library's UpdateType, not Parser.UpdateType, so the two enums
+                // must keep matching values for the mapping to stay meaningful.
+                info.InfoType = UpdateType.AP_CHECK;
+                info.InfoName = deviceName;
+                info.NewVersion = item.Version;
+                info.ReleaseNote = item.ReleaseNote;
+                info.UpdateLink = item.Link;
+                info.IsBeta = item.IsBeta;
+                info.IsNotify = item.ShowDownload;
+                
+
+                // ReleaseDate is filled from the parser's Type field, not from a date field;
+                // callers reading ReleaseDate get whatever Type holds.
+                info.ReleaseDate = item.Type;
+                info.DownloadLinkFtp = item.DownloadLinkFtp;
+                info.DownloadLinkGlobal = item.DownloadLinkGlobal;
+                info.Platform = item.Platform;
+                info.DownloadName = item.DownloadName;
+                info.eShowType = item.ShowType;
+
+
+                if (ShowDownloadOnly)
+                {
+                    if (info.IsNotify)
+                    {
+                        Console.WriteLine(info.NewVersion);
+                        listflwarn.Add(info);
+                    }
+                }
+                else
+                {
+                    listflwarn.Add(info);
+                }
+            }
+            // Sort orders by plain string comparison of NewVersion, so the result is not numeric
+            // order, for example "1.10" sorts before "1.9".
+            Sort(listflwarn);
+            return listflwarn;
+        }
+
+        /// <summary>
+        /// Same as EnumRECentralVersion but queries RE_AP_ONLY_CHECK; the entries are still tagged
+        /// AP_CHECK, so callers cannot tell the two sources apart by InfoType.
+        /// </summary>
+        public List<AVerUpdateInfoEx> EnumRECentralApOnlyVersion(string deviceName, string region, string language, bool IsBeta, bool ShowDownloadOnly)
+        {
+            CUpdateInfoParser parser = new CUpdateInfoParser();
+            List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.RE_AP_ONLY_CHECK, IsBeta, region, language);
+            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
+            AVerUpdateInfoEx info = new AVerUpdateInfoEx();
+            foreach (var item in lUpdateInfo)
+            {
+                info = new AVerUpdateInfoEx();
+                info.InfoType = UpdateType.AP_CHECK;
+                info.InfoName = deviceName;
+                info.NewVersion = item.Version;
+                info.ReleaseNote = item.ReleaseNote;
+                info.UpdateLink = item.Link;
+                info.IsBeta = item.IsBeta;
+                info.IsNotify = item.ShowDownload;
+
+                info.ReleaseDate = item.Type;
+                info.DownloadLinkFtp = item.DownloadLinkFtp;
+                info.DownloadLinkGlobal = item.DownloadLinkGlobal;
+                info.Platform = item.Platform;
+                info.DownloadName = item.DownloadName;
+                info.eShowType = item.ShowType;
+
+                if (ShowDownloadOnly)
+                {
+                    if (info.IsNotify)
+                    {
+                        Console.WriteLine(info.NewVersion);
+                        listflwarn.Add(info);
+                    }
+                }
+                else
+                {
+                    listflwarn.Add(info);
+                }
+            }
+            Sort(listflwarn);
+            return listflwarn;
+        }
+
+        /// <summary>
+        /// Returns streaming-engine entries, tagged STREAM_ENGINE, filtered and sorted like the
+        /// application list.
+        /// </summary>
+        public List<AVerUpdateInfoEx> EnumStreamEngineVersion(string deviceName, string region, string language, bool IsBeta, bool ShowDownloadOnly)
+        {
+            CUpdateInfoParser parser = new CUpdateInfoParser();
+            List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.STREAM_ENGINE, IsBeta, region, language);
+            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
+            AVerUpdateInfoEx info = new AVerUpdateInfoEx();
+            foreach (var item in lUpdateInfo)
+            {
+                info = new AVerUpdateInfoEx();
+                info.InfoType = UpdateType.STREAM_ENGINE;
+                info.InfoName = deviceName;
+                info.NewVersion = item.Version;
+                info.ReleaseNote = item.ReleaseNote;
+                info.UpdateLink = item.Link;
+                info.IsBeta = item.IsBeta;
+                info.IsNotify = item.ShowDownload;
+
+                info.ReleaseDate = item.Type;
+                info.DownloadLinkFtp = item.DownloadLinkFtp;
+                info.DownloadLinkGlobal = item.DownloadLinkGlobal;
+                info.Platform = item.Platform;
+                info.DownloadName = item.DownloadName;
+                info.eShowType = item.ShowType;
+
+
+                if (ShowDownloadOnly)
+                {
+                    if (info.IsNotify)
+                    {
+                        Console.WriteLine(info.NewVersion);
+                        listflwarn.Add(info);
+                    }
+                }
+                else
+                {
+                    listflwarn.Add(info);
+                }
+            }
+            Sort(listflwarn);
+            return listflwarn;
+        }
+
+        /// <summary>
+        /// Returns gaming-utility entries, tagged GAMING_UTILITY, filtered and sorted like the
+        /// application list.
+        /// </summary>
+        public List<AVerUpdateInfoEx> EnumGamingUtilityVersion(string deviceName, string region, string language, bool IsBeta, bool ShowDownloadOnly)
+        {
+            CUpdateInfoParser parser = new CUpdateInfoParser();
+            List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.GAMING_UTILITY, IsBeta, region, language);
+            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
+            AVerUpdateInfoEx info = new AVerUpdateInfoEx();
+            foreach (var item in lUpdateInfo)
+            {
+                info = new AVerUpdateInfoEx();
+                info.InfoType = UpdateType.GAMING_UTILITY;
+                info.InfoName = deviceName;
+                info.NewVersion = item.Version;
+                info.ReleaseNote = item.ReleaseNote;
+                info.UpdateLink = item.Link;
+                info.IsBeta = item.IsBeta;
+                info.IsNotify = item.ShowDownload;
+
+                info.ReleaseDate = item.Type;
+                info.DownloadLinkFtp = item.DownloadLinkFtp;
+                info.DownloadLinkGlobal = item.DownloadLinkGlobal;
+                info.Platform = item.Platform;
+                info.DownloadName = item.DownloadName;
+                info.eShowType = item.ShowType;
+
+
+                if (ShowDownloadOnly)
+                {
+                    if (info.IsNotify)
+                    {
+                        Console.WriteLine(info.NewVersion);
+                        listflwarn.Add(info);
+                    }
+                }
+                else
+                {
+                    listflwarn.Add(info);
+                }
+            }
+            Sort(listflwarn);
+            return listflwarn;
+        }
+
+
+        /// <summary>
+        /// Compares dotted versions part by part: 1 if new is higher, 0 if equal, -1 if lower or if
+        /// either string is null, empty or has a non-numeric part.
+        /// </summary>
+        public int CheckUpdateVersion(string strNewVersion, string strOldVersion)
+        {
+            if (string.IsNullOrEmpty(strNewVersion) || string.IsNullOrEmpty(strOldVersion))
+            {
+                return -1;
+            }
+
+            string[] strNewList = strNewVersion.Split('.');
+            string[] strOldList = strOldVersion.Split('.');
+
+            try
+            {
+                // Only the new version's part count drives the loop; if the old version has fewer
+                // parts the index throws and the catch returns -1, e.g. "1.2.3" against "1.2"
+                // gives -1.
+                for (int k = 0; k < strNewList.Length; k++)
+                {
+                    // A part containing "x" in either string is treated as a wildcard and skipped,
+                    // so "1.x.5" against "1.9.5" compares equal.
+                    if ((!strNewList[k].ToLower().Contains("x")) && (!strOldList[k].ToLower().Contains("x")))
+                    {
+                        int nNew = -1;
+                        int nOld = -1;
+                        if (int.TryParse(strNewList[k], out nNew) && int.TryParse(strOldList[k], out nOld))
+                        {
+
+                            if (nNew > nOld)
+                            {
+                                return 1;
+                            }
+                            else if (nNew < nOld)
+                            {
+                                return -1;
+
+                            }
+                        }
+                        else
+                        {
+                            return -1;
+                        }
+
+                    }
+                }
+                // Reached when every compared part is equal or skipped; extra parts in the old
+                // version are ignored, so "1.2" against "1.2.9" gives 0.
+                return 0;
+            }
+            catch (Exception)
+            {
+            }
+            return -1;
+        }
+
+        /// <summary>
+        /// Sorts in place, descending by ordinal-culture string CompareTo on NewVersion; a null
+        /// NewVersion on the left-hand item would throw.
+        /// </summary>
+        public bool Sort(List<AVerUpdateInfoEx> list)
+        {
+            if (list.Count >= 0)
+            {
+                list.Sort((AVerUpdateInfoEx x, AVerUpdateInfoEx y) =>
+                {
+                    // Negating the comparison reverses the default ascending order so the first
+                    // item is the highest string.
+                    return -x.NewVersion.CompareTo(y.NewVersion);
+                });
+
+                return true;
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Returns driver entries, tagged DR_CHECK, filtered and sorted like the other lists.
+        /// </summary>
+        public List<AVerUpdateInfoEx> EnumDeviceDRVersion(string deviceName, string region, string language, bool IsBeta, bool ShowDownloadOnly)
+        {
+            CUpdateInfoParser parser = new CUpdateInfoParser();
+            List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.DR_CHECK, IsBeta, region, language);
+            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
+            AVerUpdateInfoEx info;
+            foreach (var item in lUpdateInfo)
+            {
+                info = new AVerUpdateInfoEx();
+                info.InfoType = UpdateType.DR_CHECK;
+                info.InfoName = deviceName;
+                info.NewVersion = item.Version;
+                info.ReleaseNote = item.ReleaseNote;
+                info.UpdateLink = item.Link;
+                info.IsBeta = item.IsBeta;
+                info.IsNotify = item.ShowDownload;
+     
+
+                info.ReleaseDate = item.Type;
+                info.DownloadLinkFtp = item.DownloadLinkFtp;
+                info.DownloadLinkGlobal = item.DownloadLinkGlobal;
+                info.Platform = item.Platform;
+                info.DownloadName = item.DownloadName;
+                info.eShowType = item.ShowType;
+
+
+                if (ShowDownloadOnly)
+                {
+                    if (info.IsNotify)
+                    {
+                        listflwarn.Add(info);
+                    }
+                }
+                else
+                {
+                    listflwarn.Add(info);
+                }
+   
+            }
+            Sort(listflwarn);
+            return listflwarn;
+        }
+
+        /// <summary>
+        /// Returns firmware entries, tagged FW_CHECK, filtered and sorted like the other lists.
+        /// </summary>
+        public List<AVerUpdateInfoEx> EnumDeviceFWVersion(string deviceName, string region, string language, bool IsBeta, bool ShowDownloadOnly)
+        {
+            CUpdateInfoParser parser = new CUpdateInfoParser();
+            List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.FW_CHECK, IsBeta, region, language);
+            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
+            AVerUpdateInfoEx info;
+            foreach (var item in lUpdateInfo)
+            {
+                info = new AVerUpdateInfoEx();
+                info.InfoType = UpdateType.FW_CHECK;
+                info.InfoName = deviceName;
+                info.NewVersion = item.Version;
+                info.ReleaseNote = item.ReleaseNote;
+                info.UpdateLink = item.Link;
+                info.IsBeta = item.IsBeta;
+                info.IsNotify = item.ShowDownload;
+           
+
+                info.ReleaseDate = item.Type;
+                info.DownloadLinkFtp = item.DownloadLinkFtp;
+                info.DownloadLinkGlobal = item.DownloadLinkGlobal;
+                info.Platform = item.Platform;
+                info.DownloadName = item.DownloadName;
+                info.eShowType = item.ShowType;
+
+                if (ShowDownloadOnly)
+                {
+                    if (info.IsNotify)
+                    {
+                        listflwarn.Add(info);
+                    }
+                }
+                else
+                {
+                    listflwarn.Add(info);
+                }
+           
+            }
+            Sort(listflwarn);
+            return listflwarn;
+        }
+
+        public List<string> GenerateDownloadlist()
+        {
+            List<string> listDownload = new List<string>();
+            return listDownload;
+        }
+
+    }
+}
