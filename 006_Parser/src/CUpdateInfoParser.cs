@@ -643,8 +643,9 @@ namespace Parser
 
                     strDescription = GetDescription(gstring);
                     // The raw description is removed before decoding so that quotes or markup
-                    // inside it cannot break Json.Decode. It is cleaned separately below.
-                    string newBuffer = gstring.Replace(strDescription, "");
+                    // inside it cannot break Json.Decode. It is cleaned separately below; an empty
+                    // one has nothing to remove.
+                    string newBuffer = strDescription == "" ? gstring : gstring.Replace(strDescription, "");
 
                     dynamic jsonData = System.Web.Helpers.Json.Decode(newBuffer);
                     string newVersion = jsonData.version_s;
@@ -801,6 +802,8 @@ namespace Parser
             {
                 url = "https://cn.dortero.example/RECentral/recentral_product_downloads.php";
             }
+            // DORTERO_DOWNLOAD_URL, when set, points both hosts at another download server.
+            url = Environment.GetEnvironmentVariable("DORTERO_DOWNLOAD_URL") ?? url;
 
             string DeviceName = strDeviceName;
             try
@@ -900,6 +903,7 @@ namespace Parser
                 {
                     url = "https://cn.dortero.example/RECentral/recentral_product_downloads.php";
                 }
+                url = Environment.GetEnvironmentVariable("DORTERO_DOWNLOAD_URL") ?? url;
 
                 string gsrcString = "";
                 try

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+namespace DorteRo.Tests
+{
+    /// <summary>
+    /// Starts the download-server stand-in on a free loopback port with the test catalogue and
+    /// points DORTERO_DOWNLOAD_URL at it.
+    /// </summary>
+    public class DownloadServerFixture : IDisposable
+    {
+        public readonly string Folder = Path.Combine(Path.GetTempPath(), "dortero-tests-" + Guid.NewGuid().ToString("N"));
+        public readonly string BaseUrl;
+        private readonly DownloadServer.Server server;
+
+        public DownloadServerFixture()
+        {
+            Directory.CreateDirectory(Path.Combine(Folder, "files"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "catalog.json"), Path.Combine(Folder, "catalog.json"));
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            BaseUrl = "http://127.0.0.1:" + port + "/";
+            server = new DownloadServer.Server(port, Path.Combine(Folder, "catalog.json"), Path.Combine(Folder, "files"));
+            server.Start();
+            Environment.SetEnvironmentVariable("DORTERO_DOWNLOAD_URL", BaseUrl + "RECentral/recentral_product_downloads.php");
+        }
+
+        public void Dispose()
+        {
+            server.Dispose();
+        }
+    }
+
+    [CollectionDefinition("server")]
+    public class ServerCollection : ICollectionFixture<DownloadServerFixture>
+    {
+    }
+}
