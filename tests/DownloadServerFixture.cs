@@ -36,8 +36,21 @@ namespace DorteRo.Tests
         }
     }
 
-    [CollectionDefinition("server")]
-    public class ServerCollection : ICollectionFixture<DownloadServerFixture>
+    /// <summary>
+    /// Points the device-layer stand-ins at the test device data and runs from the output folder,
+    /// where CDeviceFeatureParser looks for DeviceInfoParser.dll.
+    /// </summary>
+    public class DeviceDataFixture
+    {
+        public DeviceDataFixture()
+        {
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            Environment.SetEnvironmentVariable("DORTERO_DEVICES", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "devices.ini"));
+        }
+    }
+
+    [CollectionDefinition("stand-ins")]
+    public class StandInsCollection : ICollectionFixture<DownloadServerFixture>, ICollectionFixture<DeviceDataFixture>
     {
     }
 }

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace DorteRo.Tests
 {
-    [Collection("server")]
+    [Collection("stand-ins")]
     public class ParserTests
     {
         private readonly DownloadServerFixture server;

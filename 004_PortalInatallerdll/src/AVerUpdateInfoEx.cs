@@ -1,5 +1,5 @@
 using System;
-using UpdateInfoParser;
+using Parser;
 namespace PortalInatallerdll
 {
     /// <summary>
@@ -89,6 +89,6 @@ namespace PortalInatallerdll
         /// <summary>
         /// Update Show Type, refer to definition in Parser.UpdateShowType
         /// </summary>
-        public UpdateInfoParser.Parser.UpdateShowType eShowType { get; set; }
+        public Parser.UpdateShowType eShowType { get; set; }
     }
 }

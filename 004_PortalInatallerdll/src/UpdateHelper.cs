@@ -68,13 +68,13 @@ namespace PortalInatallerdll
         }
 
         /// <summary>
-        /// Same as EnumRECentralVersion but queries RE_AP_ONLY_CHECK; the entries are still tagged
+        /// Same as EnumRECentralVersion but queries AP_ONLY_CHECK; the entries are still tagged
         /// AP_CHECK, so callers cannot tell the two sources apart by InfoType.
         /// </summary>
         public List<AVerUpdateInfoEx> EnumRECentralApOnlyVersion(string deviceName, string region, string language, bool IsBeta, bool ShowDownloadOnly)
         {
             CUpdateInfoParser parser = new CUpdateInfoParser();
-            List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.RE_AP_ONLY_CHECK, IsBeta, region, language);
+            List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.AP_ONLY_CHECK, IsBeta, region, language);
             List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
             AVerUpdateInfoEx info = new AVerUpdateInfoEx();
             foreach (var item in lUpdateInfo)
