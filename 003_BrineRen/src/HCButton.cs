@@ -4,7 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 
 
-namespace DetectBalloon
+namespace BrineRen
 {
     /// <summary>
     /// Button that carries an image and a brush for each visual state (normal, focused, pressed,
@@ -21,15 +21,15 @@ namespace DetectBalloon
         public static readonly DependencyProperty ColorPressedProperty;
         public static readonly DependencyProperty ColorDisabledProperty;
         /// <summary>
-        /// Default images are pack URIs into the DetectBalloon assembly. Each BitmapImage is
+        /// Default images are pack URIs into the BrineRen assembly. Each BitmapImage is
         /// created once and shared as the default by every instance.
         /// </summary>
         static HCButton()
         {
-            ImageNormalProperty = DependencyProperty.Register("ImageNormal", typeof(ImageSource), typeof(HCButton), new PropertyMetadata(new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/DetectBalloon;component/Image/TrayImage/ico_closed_n.png"))));
-            ImageFocusedProperty = DependencyProperty.Register("ImageFocused", typeof(ImageSource), typeof(HCButton), new PropertyMetadata(new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/DetectBalloon;component/Image/TrayImage/ico_closed_m.png"))));
-            ImagePressedProperty = DependencyProperty.Register("ImagePressed", typeof(ImageSource), typeof(HCButton), new PropertyMetadata(new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/DetectBalloon;component/Image/TrayImage/ico_closed_c.png"))));
-            ImageDisabledProperty = DependencyProperty.Register("ImageDisabled", typeof(ImageSource), typeof(HCButton), new PropertyMetadata(new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/DetectBalloon;component/Image/TrayImage/ico_closed_d.png"))));
+            ImageNormalProperty = DependencyProperty.Register("ImageNormal", typeof(ImageSource), typeof(HCButton), new PropertyMetadata(new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/BrineRen;component/Res/HCButton/component_btn_n.png"))));
+            ImageFocusedProperty = DependencyProperty.Register("ImageFocused", typeof(ImageSource), typeof(HCButton), new PropertyMetadata(new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/BrineRen;component/Res/HCButton/component_btn_m.png"))));
+            ImagePressedProperty = DependencyProperty.Register("ImagePressed", typeof(ImageSource), typeof(HCButton), new PropertyMetadata(new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/BrineRen;component/Res/HCButton/component_btn_c.png"))));
+            ImageDisabledProperty = DependencyProperty.Register("ImageDisabled", typeof(ImageSource), typeof(HCButton), new PropertyMetadata(new System.Windows.Media.Imaging.BitmapImage(new Uri(@"pack://application:,,,/BrineRen;component/Res/HCButton/component_btn_d.png"))));
 
             // All four state brushes default to white, so states differ by colour only when a
             // brush is set.
