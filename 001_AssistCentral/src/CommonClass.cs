@@ -1,9 +1,5 @@
 using System.Management;
 using System.Net.NetworkInformation;
-using DorteRoProduct;
-using AssistCentral.Schema.Business;
-using AssistCentral.Schema;
-using AssistCentral.Schema.Business.DataInfo;
 using System.Runtime.InteropServices.WindowsRuntime;
 using DorteRoProductApi;
 

@@ -1,17 +1,11 @@
-using HcCommon;
-using HCSetupLib;
 using Microsoft.Win32;
 using System.Collections.Generic;
 using System.Runtime.InteropServices.WindowsRuntime;
 using System.Windows.Controls;
-using Fluent;
 using System.Windows;
 using System.Windows.Documents;
 using System.Windows.Media.Animation;
 using System.ServiceProcess;
-using AssistCentral.ASSIST_UTIL;
-using Gma.QrCodeNet.Encoding;
-using Gma.QrCodeNet.Encoding.Windows.Render;
 using DeviceStatus;
 using System.Management;
 using System.Runtime.Remoting.Messaging;

@@ -13,7 +13,7 @@ namespace AssistCentral
     /// </summary>
     public class DeviceControl
     {
-        public AVerMediaProductApi.Controller controller;
+        public DorteRoProductApi.Controller controller;
 
         /// <summary>
         /// 整合Device & Item資訊
@@ -25,7 +25,7 @@ namespace AssistCentral
             {
                 // Short IDs are collected before any view model is built, so the controller's
                 // support list is ready when the DeviceItemViewModel constructor runs.
-                List<DeviceStatusStruct> devices = Singleton.oDeviceHelper.EnumAvermediaDevice();
+                List<DeviceStatusStruct> devices = Singleton.oDeviceHelper.EnumDorteroDevice();
                 var convertedPnpid = new List<string>();
                 // 先移除相同的device
                 foreach (var device in devices)
@@ -128,7 +128,7 @@ namespace AssistCentral
                             // The installed driver version is compared only when the provider name
                             // contains the vendor string checked here. Any other provider, or a
                             // null one, is treated as needing this driver.
-                            if (info?.strDriverProviderName?.ToLower().Contains("avermedia") == true ? Singleton.oUpdateHelper.CheckUpdateVersion(item.strVersion, info.strDriverVersion) > 0 : true)
+                            if (info?.strDriverProviderName?.ToLower().Contains("dortero") == true ? Singleton.oUpdateHelper.CheckUpdateVersion(item.strVersion, info.strDriverVersion) > 0 : true)
                             {
                                 // Polls every 500 ms, blocking this thread, until the task
                                 // finishes initialising. CheckFileIsExist relies on dDownloadSize,
@@ -502,7 +502,7 @@ namespace AssistCentral
             List<VIEWMODEL.VersionItemViewModel> device_list = new List<VIEWMODEL.VersionItemViewModel>();
             try
             {
-                List<AVerMediaProductApi.ReturnDetialInfo> ItemList;
+                List<DorteRoProductApi.ReturnDetialInfo> ItemList;
                 // A negative return means the lookup failed, and the empty list is returned.
                 if (controller.GetDeviceAllSupportSoftware(out ItemList, deviceVm.nIdOnWebServer.ToString() ?? "", deviceVm.strDeviceName , Singleton.strCurrentLanguage) >= 0)
                 {

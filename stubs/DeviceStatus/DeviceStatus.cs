@@ -1,4 +1,5 @@
-// Stand-in for the maker's DeviceStatus library, which lists the devices Windows has present.
+// Stand-in for the maker's DeviceStatus library, which lists the devices Windows has present,
+// and for its webcam firmware reader DorteRoFwVersionLib (at the end of this file).
 // Here the attached devices are the [device] sections of a data file: DORTERO_DEVICES, else
 // devices.ini beside this assembly.
 using System;
@@ -13,6 +14,7 @@ namespace DeviceStatus
         public string PnPID { get; set; }
         public string DeviceName { get; set; }
         internal string Class;
+        internal string Firmware;
     }
 
     public static class DeviceStatusHelper
@@ -57,8 +59,46 @@ namespace DeviceStatus
                 if (key == "PnPID") current.PnPID = value;
                 else if (key == "Name") current.DeviceName = value;
                 else if (key == "Class") current.Class = value;
+                else if (key == "Firmware") current.Firmware = value;
             }
             return devices.Where(d => d.PnPID != "").ToList();
+        }
+    }
+}
+
+namespace DorteRoFwVersionLib
+{
+    /// <summary>
+    /// Stand-in for the maker's webcam firmware reader: the opened device is the first attached
+    /// device of the data file whose PnP ID holds VID_vvvv&amp;PID_pppp; its firmware is its
+    /// Firmware value.
+    /// </summary>
+    public static class DorteRoFwVersion
+    {
+        private static DeviceStatus.DeviceStatusStruct opened;
+
+        public static int getDeviceCount()
+        {
+            return DeviceStatus.DeviceStatusHelper.CheckVideoAudioDeviceStatus().Count;
+        }
+
+        public static bool openDevice(ushort vid, ushort pid)
+        {
+            string id = string.Format("VID_{0:X4}&PID_{1:X4}", vid, pid);
+            opened = DeviceStatus.DeviceStatusHelper.CheckDeviceStatus(id).Find(d => !string.IsNullOrEmpty(d.Firmware));
+            return opened != null;
+        }
+
+        public static bool getDeviceFwVer(System.Text.StringBuilder version)
+        {
+            if (opened == null) return false;
+            version.Clear().Append(opened.Firmware);
+            return true;
+        }
+
+        public static void closeDevice()
+        {
+            opened = null;
         }
     }
 }

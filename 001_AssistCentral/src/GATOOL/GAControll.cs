@@ -163,7 +163,7 @@ namespace GATOOL
             GALibrary.GAHeader.SetApplicationName("Assist Central");
             GALibrary.GAHeader.SetClientID(strClientID);
             GALibrary.GAHeader.SetDataSource("app");
-            GALibrary.GAHeader.SetdWindowNT_OS((int)GetWindowsVersion(), (eOS_x86x64)(Environment.Is64BitOperatingSystem ? eOS_x86x64.X86X64_is64bit : eOS_x86x64.X86X64_is86bit));
+            GALibrary.GAHeader.SetdWindowNT_OS((int)GetWindowsVersion(), (eOS_x86x64)(Environment.Is64BitOperatingSystem ? eOS_x86x64.x64 : eOS_x86x64.x86));
             GALibrary.GAHeader.SetProtocolVersion("1");
             GALibrary.GAHeader.SetTrackingID("UA-00000000-0");
             GALibrary.GAHeader.SetGeographical("AUTO");

@@ -1,4 +1,3 @@
-using Lumitech.Library;
 using System;
 using System.Net.NetworkInformation;
 using System.Management;

@@ -14,7 +14,7 @@ namespace AssistCentral.TOOL
                 // because CheckOsSupport and ReplaceIdToOsName later read
                 // SingletonBackground.oOsList. Any exception returns whatever items were collected
                 // up to that point.
-                SingletonBackground.currentDeviceList = SingletonBackground.oDeviceHelper.EnumAvermediaDevice();
+                SingletonBackground.currentDeviceList = SingletonBackground.oDeviceHelper.EnumDorteroDevice();
                 string strExMessage = "";
                 GetSupportDeviceList(out SingletonBackground.oSupportProductList, out strExMessage);
                 UpdateOsText(out SingletonBackground.oOsList, out strExMessage);
@@ -53,9 +53,9 @@ namespace AssistCentral.TOOL
                     // the decimal string of some device's nDeviceWebId are kept. For example, a
                     // device with nDeviceWebId 123 matches p_id "123". If the file is missing, the
                     // result is an empty list.
-                    IEnumerable<AVerMediaProductApi.ReturnDetialInfo> oTemp = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AVerMediaProductApi.ReturnDetialInfo>>(System.IO.File.ReadAllText(strInstallListPath).Replace("\r\n", "").Replace("\n", "")).Where(x => inputList.Exists(y => (y.nDeviceWebId.ToString() ?? "") == x.p_id));
+                    IEnumerable<DorteRoProductApi.ReturnDetialInfo> oTemp = Newtonsoft.Json.JsonConvert.DeserializeObject<List<DorteRoProductApi.ReturnDetialInfo>>(System.IO.File.ReadAllText(strInstallListPath).Replace("\r\n", "").Replace("\n", "")).Where(x => inputList.Exists(y => (y.nDeviceWebId.ToString() ?? "") == x.p_id));
                     if (oTemp != null && oTemp.Count() > 0) {
-                        foreach (AVerMediaProductApi.ReturnDetialInfo tmp in oTemp.ToList()) {
+                        foreach (DorteRoProductApi.ReturnDetialInfo tmp in oTemp.ToList()) {
                             if (tmp != null && tmp.status != "0") {
                                 // The OS filter runs only when Singleton.oSystemInfo is set, but
                                 // the OS tag is read from Singleton.oOsInfo. When oSystemInfo is
@@ -119,10 +119,10 @@ namespace AssistCentral.TOOL
                             tmpItem.oSameItemDifferenceVersionList.Add(tmpDriverVersionVm);
                             tmpItem.oSameItemDifferenceVersion = tmpDriverVersionVm;
                             // Driver versions are compared only when the installed driver's
-                            // provider name contains "avermedia", case-insensitively. For any
+                            // provider name contains "dortero", case-insensitively. For any
                             // other provider, or an empty provider name, the comparison is forced
                             // to 1, so every matching package becomes a driver task.
-                            if ((deviceVm != null && !string.IsNullOrWhiteSpace(deviceVm.strDriverProviderName) && deviceVm.strDriverProviderName.ToLower().Contains("avermedia") ? Singleton.oUpdateHelper.CheckUpdateVersion(tmpDriverVersionVm.strVersion, deviceVm.strDriverVersion) : 1) > 0) {
+                            if ((deviceVm != null && !string.IsNullOrWhiteSpace(deviceVm.strDriverProviderName) && deviceVm.strDriverProviderName.ToLower().Contains("dortero") ? Singleton.oUpdateHelper.CheckUpdateVersion(tmpDriverVersionVm.strVersion, deviceVm.strDriverVersion) : 1) > 0) {
                                 tmpItem.oReturnDetialInfo = tmpDriverVersionVm.oReturnDetialInfo;
                                 tmpItem.eInstallType = AClass.InstallType.DRIVER;
                                 tmpItem.strDeviceName = deviceVm.strDeviceName;
@@ -262,17 +262,17 @@ namespace AssistCentral.TOOL
         /// returns false with an empty list. If parsing fails, the list stays empty and the
         /// exception message is returned.
         /// </summary>
-        private bool UpdateOsText(out List<AVerMediaProductApi.cSupportOsType> strResultList, out string strExMessage) {
+        private bool UpdateOsText(out List<DorteRoProductApi.cSupportOsType> strResultList, out string strExMessage) {
             bool bResult = false;
             strExMessage = "";
-            strResultList = new List<AVerMediaProductApi.cSupportOsType>();
+            strResultList = new List<DorteRoProductApi.cSupportOsType>();
             List<string> strTempList = new List<string>();
             try {
                 string strFilePath = "os.txt";
                 if (System.IO.File.Exists(strFilePath)) {
                     string strStream = System.IO.File.ReadAllText(strFilePath);
                     strStream = strStream.Replace("\r\n", "").Replace("\n", "");
-                    strResultList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AVerMediaProductApi.cSupportOsType>>(strStream);
+                    strResultList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<DorteRoProductApi.cSupportOsType>>(strStream);
                     bResult = true;
                 }
             } catch (Exception ex) {
@@ -284,17 +284,17 @@ namespace AssistCentral.TOOL
         /// Reads SupportList.txt in the same way. The out list is always non-null unless the JSON
         /// itself is "null".
         /// </summary>
-        private bool GetSupportDeviceList(out List<AVerMediaProductApi.cSupportProduct> strResultList, out string strExMessage) {
+        private bool GetSupportDeviceList(out List<DorteRoProductApi.cSupportProduct> strResultList, out string strExMessage) {
             bool bResult = false;
             strExMessage = "";
-            strResultList = new List<AVerMediaProductApi.cSupportProduct>();
+            strResultList = new List<DorteRoProductApi.cSupportProduct>();
             List<string> strTempList = new List<string>();
             try {
                 string strFilePath = "SupportList.txt";
                 if (System.IO.File.Exists(strFilePath)) {
                     string strStream = System.IO.File.ReadAllText(strFilePath);
                     strStream = strStream.Replace("\r\n", "").Replace("\n", "");
-                    strResultList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<AVerMediaProductApi.cSupportProduct>>(strStream);
+                    strResultList = Newtonsoft.Json.JsonConvert.DeserializeObject<List<DorteRoProductApi.cSupportProduct>>(strStream);
                     bResult = true;
                 }
             } catch (Exception ex) {

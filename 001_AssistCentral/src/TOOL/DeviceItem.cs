@@ -1,4 +1,3 @@
-using DorteRoProduct;
 using DorteRoProductApi;
 using DeviceStatus;
 using System;

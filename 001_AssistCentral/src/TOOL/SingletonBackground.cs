@@ -3,7 +3,6 @@ using PortalInatallerdll;
 using DeviceStatus;
 using AverSystemInformation;
 using AssistCentral.VIEWMODEL;
-using AssistCentral.VIEW;
 
 namespace AssistCentral.TOOL
 {
@@ -15,8 +14,8 @@ namespace AssistCentral.TOOL
         #region Variables
         #region Variables - Public
         public static DeviceHelper oDeviceHelper = new DeviceHelper();
-        public static List<AVerMediaProductApi.cSupportProduct> oSupportProductList = new List<AVerMediaProductApi.cSupportProduct>();
-        public static List<AVerMediaProductApi.cSupportOsType> oOsList = new List<AVerMediaProductApi.cSupportOsType>();
+        public static List<DorteRoProductApi.cSupportProduct> oSupportProductList = new List<DorteRoProductApi.cSupportProduct>();
+        public static List<DorteRoProductApi.cSupportOsType> oOsList = new List<DorteRoProductApi.cSupportOsType>();
         public static List<InstalledApplicationInfo> allCurrentInstallList = new List<InstalledApplicationInfo>();
         public static List<VersionItemViewModel> targetInstallList = new List<VersionItemViewModel>();
         /// <summary>

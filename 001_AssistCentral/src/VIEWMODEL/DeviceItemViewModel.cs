@@ -16,7 +16,6 @@ using AssistCentral.VIEWMODEL;
 using PortalInatallerdll;
 using AssistCentral.TOOL;
 using System.Security.Cryptography;
-using AssistCentral.VIEW;
 using System.Windows.Threading;
 
 namespace AssistCentral.VIEWMODEL
@@ -46,7 +45,7 @@ namespace AssistCentral.VIEWMODEL
         private bool m_bCurrentLanguageJp = false;
         private String m_strDeviceImagePath = "";
 
-        public DeviceItemViewModel(DeviceStatusStruct _DeviceInfo, AVerMediaProductApi.Controller _controller,string strLanguage)
+        public DeviceItemViewModel(DeviceStatusStruct _DeviceInfo, DorteRoProductApi.Controller _controller,string strLanguage)
         {
             m_DeviceStatusInfo = _DeviceInfo;
             m_strPnpid = m_DeviceStatusInfo.PnPID;
@@ -295,13 +294,13 @@ namespace AssistCentral.VIEWMODEL
             strVersion = "";
             try
             {
-                AVerMediaFwVersionLib.AVerMediaFwVersion.getDeviceCount();
+                DorteRoFwVersionLib.DorteRoFwVersion.getDeviceCount();
 
-                if (AVerMediaFwVersionLib.AVerMediaFwVersion.openDevice(vid, pid))
+                if (DorteRoFwVersionLib.DorteRoFwVersion.openDevice(vid, pid))
                 {
                     System.Text.StringBuilder fwVersion = new System.Text.StringBuilder(100);
 
-                    if (AVerMediaFwVersionLib.AVerMediaFwVersion.getDeviceFwVer((fwVersion)))
+                    if (DorteRoFwVersionLib.DorteRoFwVersion.getDeviceFwVer((fwVersion)))
                     {
                         strVersion = fwVersion.ToString();
                         Ret = !string.IsNullOrWhiteSpace(strVersion);
@@ -310,7 +309,7 @@ namespace AssistCentral.VIEWMODEL
 
                     // Closed only when openDevice succeeded, whether or not the version read
                     // worked.
-                    AVerMediaFwVersionLib.AVerMediaFwVersion.closeDevice();
+                    DorteRoFwVersionLib.DorteRoFwVersion.closeDevice();
 
                 }
             }
@@ -324,7 +323,7 @@ namespace AssistCentral.VIEWMODEL
         /// Finds the first catalogue product whose PnP ID contains the given text, ignoring case;
         /// outputs are reset to blank and -1 before the search so a miss leaves them there.
         /// </summary>
-        public void GetName(string strPnpid,AVerMediaProductApi.Controller _controller, ref string _strDeviceName, ref string _strProductName, ref int _nId)
+        public void GetName(string strPnpid,DorteRoProductApi.Controller _controller, ref string _strDeviceName, ref string _strProductName, ref int _nId)
         {
             _strDeviceName = "";
             _strProductName = "";
@@ -357,7 +356,7 @@ namespace AssistCentral.VIEWMODEL
         /// Looks up the catalogue ID by exact model name, ignoring case; -1 when not found or the
         /// controller is null.
         /// </summary>
-        public void GetId(string strDeviceName, AVerMediaProductApi.Controller _controller, ref int _nId)
+        public void GetId(string strDeviceName, DorteRoProductApi.Controller _controller, ref int _nId)
         {
             _nId = -1;
             if (_controller == null)
@@ -386,7 +385,7 @@ namespace AssistCentral.VIEWMODEL
         /// Saves the product picture under ImagePath using the last segment of its URL as the file
         /// name; any failure is swallowed.
         /// </summary>
-        public void DownloadDeviceImage(string strDeviceName,AVerMediaProductApi.Controller _controller,string strLanguage)
+        public void DownloadDeviceImage(string strDeviceName,DorteRoProductApi.Controller _controller,string strLanguage)
         {
             if (_controller == null)
             {

@@ -1,5 +1,4 @@
 using AssistCentral;
-using AssistCentral.Model;
 using System;
 using System.IO;
 using System.Linq;

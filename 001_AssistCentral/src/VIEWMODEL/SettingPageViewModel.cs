@@ -1,0 +1,9 @@
+namespace AssistCentral.VIEWMODEL
+{
+    /// <summary>
+    /// The settings page.
+    /// </summary>
+    public class SettingPageViewModel : BasicViewModel
+    {
+    }
+}
