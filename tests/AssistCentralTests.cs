@@ -1,0 +1,74 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using AssistCentral;
+using Xunit;
+
+namespace DorteRo.Tests
+{
+    /// <summary>
+    /// The rules the device and task lists rest on, through DeviceControl with the catalogue
+    /// stand-in (its shipped catalogue: OS ids 1-7, categories 10-90).
+    /// </summary>
+    public class AssistCentralTests
+    {
+        private static DeviceControl NewDeviceControl()
+        {
+            return new DeviceControl { controller = new DorteRoProductApi.Controller() };
+        }
+
+        [Fact]
+        public void SoftwareIsKeptOnlyForTheRunningWindowsAndBitness()
+        {
+            var control = NewDeviceControl();
+            Assert.True(control.CheckOsSupport(OS_ENUM.Windows_10_64, "5,6,7"));
+            Assert.False(control.CheckOsSupport(OS_ENUM.Windows_10_64, "5,7"));
+            Assert.True(control.CheckOsSupport(OS_ENUM.Windows_10_32, "5"));
+            Assert.True(control.CheckOsSupport(OS_ENUM.Windows_11, "7"));
+            Assert.True(control.CheckOsSupport(OS_ENUM.Windows_8_64, "4"));
+            Assert.False(control.CheckOsSupport(OS_ENUM.Windows_7_64, "5,6,7"));
+            Assert.False(control.CheckOsSupport(OS_ENUM.Windows_XP_Professional, "1,2,3,4,5,6,7"));
+            Assert.False(control.CheckOsSupport(OS_ENUM.Windows_10_64, null));
+        }
+
+        [Fact]
+        public void OsIdsAndCategoriesBecomeNames()
+        {
+            var control = NewDeviceControl();
+            Assert.Equal("Win10x64,Win11", control.ReplaceIdToOsName("6,7"));
+            Assert.Equal("", control.ReplaceIdToOsName("99"));
+            Assert.Equal("Streaming Engine", control.GetProductName(new System.Collections.Generic.List<int> { 70 }));
+            Assert.Equal("Gaming Utility", control.GetProductName(new System.Collections.Generic.List<int> { 57 }));
+            Assert.Equal(" DriverFirmware", control.GetProductName(new System.Collections.Generic.List<int> { 10, 20 }));
+            Assert.Equal("", control.GetProductName(new System.Collections.Generic.List<int> { 44 }));
+        }
+
+        [Fact]
+        public void ShortPnpIdPrefersTheLongestKnownForm()
+        {
+            var control = NewDeviceControl();
+            Assert.Equal("VEN_1461&DEV_0054&SUBSYS_00541461", control.GetShortPnpid(@"PCI\VEN_1461&DEV_0054&SUBSYS_00541461&REV_00\4&2F1B3C&0&00E0"));
+            Assert.Equal("VID_07CA&PID_0553", control.GetShortPnpid(@"USB\VID_07CA&PID_0553&MI_00\7&1A2B3C4D&0&0000"));
+            Assert.Equal("", control.GetShortPnpid(null));
+        }
+
+        [Fact]
+        public void DownloadedFileChecks()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "dortero-001-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "content"));
+            string file = Path.Combine(folder, "content", "setup.exe");
+            File.WriteAllText(file, "12345");
+            Assert.True(Tool.CheckFileSizeIsCorrect(5, file));
+            Assert.True(Tool.CheckFileSizeIsCorrect(0, file));
+            Assert.False(Tool.CheckFileSizeIsCorrect(6, file));
+            Assert.False(Tool.CheckFileSizeIsCorrect(5, file + ".missing"));
+
+            string zip = Path.Combine(folder, "package.zip");
+            ZipFile.CreateFromDirectory(Path.Combine(folder, "content"), zip);
+            Assert.True(Tool.UnZip(zip, Path.Combine(folder, "out")));
+            Assert.Equal("12345", File.ReadAllText(Path.Combine(folder, "out", "setup.exe")));
+            Assert.False(Tool.UnZip(zip, Path.Combine(folder, "out")));
+        }
+    }
+}
