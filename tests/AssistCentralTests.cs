@@ -53,6 +53,18 @@ namespace DorteRo.Tests
         }
 
         [Fact]
+        public void InstallerIsChosenForTheRunningWindows()
+        {
+            const string installers = "setup_win10x64.exe,setup_Windows 10 x86.exe,setup_win7x64.exe";
+            Assert.Equal("setup_win10x64.exe", Tool.GetOsSupportVersion(OS_ENUM.Windows_10_64, installers));
+            Assert.Equal("setup_Windows 10 x86.exe", Tool.GetOsSupportVersion(OS_ENUM.Windows_10_32, installers));
+            Assert.Equal("setup_win7x64.exe", Tool.GetOsSupportVersion(OS_ENUM.Windows_7_64, installers));
+            // No match gives "", so the caller falls back to the package's own name.
+            Assert.Equal("", Tool.GetOsSupportVersion(OS_ENUM.Windows_11, installers));
+            Assert.Equal("", Tool.GetOsSupportVersion(OS_ENUM.Windows_10_64, "setup.exe"));
+        }
+
+        [Fact]
         public void DownloadedFileChecks()
         {
             string folder = Path.Combine(Path.GetTempPath(), "dortero-001-" + Guid.NewGuid().ToString("N"));
@@ -69,6 +81,28 @@ namespace DorteRo.Tests
             Assert.True(Tool.UnZip(zip, Path.Combine(folder, "out")));
             Assert.Equal("12345", File.ReadAllText(Path.Combine(folder, "out", "setup.exe")));
             Assert.False(Tool.UnZip(zip, Path.Combine(folder, "out")));
+        }
+    }
+}
+
+namespace DorteRo.Tests
+{
+    [Xunit.Collection("stand-ins")]
+    public class AssistCentralNetworkTests
+    {
+        private readonly DownloadServerFixture server;
+
+        public AssistCentralNetworkTests(DownloadServerFixture server)
+        {
+            this.server = server;
+        }
+
+        [Xunit.Fact]
+        public void ConnectionCheckNeedsAnAnswer()
+        {
+            Xunit.Assert.True(AssistCentral.Tool.CheckInternetConnection(server.BaseUrl));
+            Xunit.Assert.True(AssistCentral.Tool.CheckInternetConnection(server.BaseUrl + "missing.zip"));
+            Xunit.Assert.False(AssistCentral.Tool.CheckInternetConnection("http://127.0.0.1:1/"));
         }
     }
 }

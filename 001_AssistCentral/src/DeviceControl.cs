@@ -61,16 +61,17 @@ namespace AssistCentral
                         }
                         // Devices with the same display name are merged into one entry.
                         // nDeviceCount counts the copies. Driver and firmware versions are
-                        // replaced only when CheckUpdateVersion(kept, new) returns 1.
+                        // replaced only when CheckUpdateVersion(new, kept) returns 1, so the
+                        // higher version is kept.
                         if (updatedList != null && updatedList.Exists(x => x != null && !string.IsNullOrWhiteSpace(x.strDeviceName) && x.strDeviceName.Equals(info.strDeviceName)))
                         {
                             var temp = updatedList.FirstOrDefault(x => x != null && !string.IsNullOrWhiteSpace(x.strDeviceName) && x.strDeviceName.Equals(info.strDeviceName));
                             temp.nDeviceCount++;
-                            if (1 == Singleton.oUpdateHelper.CheckUpdateVersion(temp.strDriverVersion, info.strDriverVersion))
+                            if (1 == Singleton.oUpdateHelper.CheckUpdateVersion(info.strDriverVersion, temp.strDriverVersion))
                             {
                                 temp.strDriverVersion = info.strDriverVersion;
                             }
-                            if (1 == Singleton.oUpdateHelper.CheckUpdateVersion(temp.strFwVersion, info.strFwVersion))
+                            if (1 == Singleton.oUpdateHelper.CheckUpdateVersion(info.strFwVersion, temp.strFwVersion))
                             {
                                 temp.strFwVersion = info.strFwVersion;
                             }

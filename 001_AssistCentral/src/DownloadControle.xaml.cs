@@ -77,13 +77,18 @@ namespace AssistCentral
                 {
                     foreach (var t in DownloadInfoList)
                     {
-                        if (t.bInitFinished == true)
+                        if (t.bInitFinished == true && t.bIsSuccess == false)
                         {
                             try
                             {
                                 if (t.thDownload != null && t.thDownload.IsAlive == true)
                                 {
                                     t.thDownload.Abort();
+                                }
+                                // A thread runs once: the retry gets a new one doing the same work.
+                                if (t.thDownload.ThreadState != System.Threading.ThreadState.Unstarted)
+                                {
+                                    t.thDownload = new System.Threading.Thread(t.downloadWork) { IsBackground = true, Name = t.strFileName };
                                 }
 							
 								var arrayNetworkCheckingDown = NetworkChecking();
@@ -137,6 +142,7 @@ namespace AssistCentral
                         try { this.Close(); }
                         catch { }
                     });
+                    return;
                 }
 
                 Singleton.vmDownload.ProgressValue = 0;
@@ -219,9 +225,7 @@ namespace AssistCentral
                             {
 							  Tool.DeleteFinishedKey(item.oViewModel);
                               item.StartInstall();
-							  if(item.thInstall.Join(1800000)){
-							  break;
-							  }
+							  item.thInstall.Join(1800000);
                               System.Threading.Thread.Sleep(3000);
 
                             }
@@ -373,6 +377,7 @@ namespace AssistCentral
         public string strBackupUrl = "";
         public string strFileName = "";
         public System.Threading.Thread thDownload;
+        public System.Threading.ParameterizedThreadStart downloadWork;
         public System.Threading.Thread thInstall;
         public double dCurrentPersent;
         public bool bIsFinished;
@@ -402,7 +407,7 @@ namespace AssistCentral
                 {
                     this.thDownload.Abort();
                 }
-                this.thDownload = new System.Threading.Thread(delegate (object o)
+                this.thDownload = new System.Threading.Thread(this.downloadWork = delegate (object o)
                 {
                     try
                     {

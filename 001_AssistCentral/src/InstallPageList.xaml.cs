@@ -57,6 +57,8 @@ namespace AssistCentral
 
             if (Singleton.bIsContinueInstall && Singleton.LastRemainInstallList != null && Singleton.LastRemainInstallList.Count > 0)
             {
+                // Resuming now: the logon Run entry that started the launcher is no longer needed.
+                Tool.CheckInstallationNeedContinue();
                 try
                 {
                     foreach (var Item in Singleton.LastRemainInstallList)
@@ -815,7 +817,7 @@ namespace AssistCentral
                 #region 下載DeviceInfo
                 try
                 {
-                    string strUrl = "http://ftp2.dortero.com/software/DeviceInfo.zip";
+                    string strUrl = Environment.GetEnvironmentVariable("DORTERO_DEVICEINFO_URL") ?? "http://ftp2.dortero.com/software/DeviceInfo.zip";
                     double dExpectSize = Tool.GetDownLoadSize(strUrl);
                     if (!Tool.CheckFileSizeIsCorrect(dExpectSize, strPath + @"\DeviceInfoBackUp.zip"))
                     {
@@ -830,10 +832,10 @@ namespace AssistCentral
                                     fi1 = new FileInfo(strPath + @"\DeviceInfo.zip");
                                     if (fi1 != null && fi1.Exists)
                                     {
-                                        FileInfo fiOld = new FileInfo(strPath + @"\DeviceInfo");
+                                        DirectoryInfo fiOld = new DirectoryInfo(strPath + @"\DeviceInfo");
                                         if (fiOld.Exists)
                                         {
-                                            fiOld.Delete();
+                                            fiOld.Delete(true);
                                         }
 
                                         DirectoryInfo di = new DirectoryInfo(strPath + @"\");                                      
@@ -862,7 +864,7 @@ namespace AssistCentral
                 #endregion
 
                 #region DeviceInfo.zip解壓成DeviceInfo
-                FileInfo fi2 = new FileInfo(strPath + @"\DeviceInfo");
+                DirectoryInfo fi2 = new DirectoryInfo(strPath + @"\DeviceInfo");
                 FileInfo fi3 = new FileInfo(strPath + @"\DeviceInfo.zip");
                 if (fi2 != null && !fi2.Exists && fi3 != null && fi3.Exists)
                 {

@@ -182,9 +182,30 @@ namespace AssistCentral
             return false;
         }
 
+        /// <summary>
+        /// True when strUrl answers, with any HTTP status. DORTERO_SITE_URL, when set, is asked
+        /// instead of the given address.
+        /// </summary>
         public static bool CheckInternetConnection(string strUrl = "http://www.microsoft.com")
         {
-            return true;
+            try
+            {
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(Environment.GetEnvironmentVariable("DORTERO_SITE_URL") ?? strUrl);
+                request.Method = "HEAD";
+                request.Timeout = 5000;
+                using (request.GetResponse())
+                {
+                    return true;
+                }
+            }
+            catch (WebException ex)
+            {
+                return ex.Response != null;
+            }
+            catch
+            {
+                return false;
+            }
         }
 
         public static bool DownLoadBinFile(string url, string FullFileName, ref double dFilePersent, ref double dTotalFileSize)
@@ -1013,7 +1034,7 @@ namespace AssistCentral
 
         public static string GetOsSupportVersion(OS_ENUM eCurrentOs, string strFullOs)
         {
-            string strRight = strFullOs;
+            string strRight = "";
 
             try
             {
@@ -1303,7 +1324,7 @@ namespace AssistCentral
                         string strShowDownload2 = string.Join(",", strShowDownload);
                         rk.SetValue("strShowDownload", strShowDownload2);
                         rk.SetValue("zip_name", taskItem.oReturnDetialInfo.zip_name);
-                        bool bIsNeedRestart = taskItem.oReturnDetialInfo.SmallCategoryList.Contains(4) || taskItem.oReturnDetialInfo.SmallCategoryList.Contains(5);
+                        bool bIsNeedRestart = taskItem.oReturnDetialInfo.ShowDownloadList.Contains(4) || taskItem.oReturnDetialInfo.ShowDownloadList.Contains(5);
                         rk.SetValue("strIsNeedRestart", bIsNeedRestart ? "true" : "false");
                     }
                 }

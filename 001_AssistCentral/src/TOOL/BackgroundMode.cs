@@ -24,14 +24,13 @@ namespace AssistCentral.TOOL
                     if (tmpDeviceItem.init(tmp, SingletonBackground.oSupportProductList)) {
                         // When two connected devices share a name, only the first DeviceItem is
                         // kept. Its driver and firmware version strings are raised to the higher
-                        // of the two. CheckUpdateVersion returning 1 is taken to mean the second
-                        // argument is newer.
+                        // of the two: CheckUpdateVersion returns 1 when its first argument is newer.
                         if (skresult != null && skresult.Exists(x => x != null && !string.IsNullOrWhiteSpace(x.strDeviceName) && x.strDeviceName.Equals(tmpDeviceItem.strDeviceName))) {
                             DeviceItem oOriginalItem = skresult.FirstOrDefault(x => x != null && !string.IsNullOrWhiteSpace(x.strDeviceName) && x.strDeviceName.Equals(tmpDeviceItem.strDeviceName));
-                            if (Singleton.oUpdateHelper.CheckUpdateVersion(oOriginalItem.strDriverVersion, tmpDeviceItem.strDriverVersion) == 1) {
+                            if (Singleton.oUpdateHelper.CheckUpdateVersion(tmpDeviceItem.strDriverVersion, oOriginalItem.strDriverVersion) == 1) {
                                 oOriginalItem.strDriverVersion = tmpDeviceItem.strDriverVersion;
                             }
-                            if (Singleton.oUpdateHelper.CheckUpdateVersion(oOriginalItem.strFwVersion, tmpDeviceItem.strFwVersion) == 1) {
+                            if (Singleton.oUpdateHelper.CheckUpdateVersion(tmpDeviceItem.strFwVersion, oOriginalItem.strFwVersion) == 1) {
                                 oOriginalItem.strFwVersion = tmpDeviceItem.strFwVersion;
                             }
                         } else {
