@@ -84,6 +84,9 @@ namespace AssistCentral
                                         Singleton.oOsInfo.bIsX64 = false;
                                         Singleton.oOsInfo.strOsProductName = "Win7x86";
                                     }
+                                    // A named test OS (eTag set above) wins over detection at startup.
+                                    if (Singleton.oOsInfo.eTag != 0)
+                                        Singleton.eTestOs = Singleton.oOsInfo.eTag;
                                 }
                             }
                         }
@@ -110,6 +113,7 @@ namespace AssistCentral
                 // the second copy.
                 CheckApplicationExist();
 
+                OsInfo oTestOsInfo = Singleton.oOsInfo;
                 Singleton.oOsInfo.bIsX64 = Singleton.oSystemInfo.oOsInfo.bIsX64;
                 Singleton.oOsInfo.eTag = Singleton.oSystemInfo.oOsInfo.eTag;
                 Singleton.oOsInfo.strBuild = Singleton.oSystemInfo.oOsInfo.strBuild;
@@ -121,6 +125,8 @@ namespace AssistCentral
 
 
                 Singleton.oOsInfo = GetOsInfo_CorrectVersion();
+                if (Singleton.eTestOs != OS_ENUM.Init)
+                    Singleton.oOsInfo = oTestOsInfo;
                 Singleton.oGAControll.GoogleAnalyzeHeaderInit();
                 MainWindow MainWindowName = new MainWindow();
                 Application.Current.MainWindow = MainWindowName;
@@ -269,15 +275,6 @@ namespace AssistCentral
                             var matches = System.Text.RegularExpressions.Regex.Match(strCSDVersion, @"\d+").Value;
                             int nServicePackNumer = 0;
                             if (int.TryParse(matches, System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out nServicePackNumer))
-                            {
-                                dVersion += nServicePackNumer;
-                            }
-                        }
-                        if (!string.IsNullOrEmpty(strCSDVersion))
-                        {
-                            var matches = System.Text.RegularExpressions.Regex.Match(strCSDVersion, @"\d+").Value;
-                            int nServicePackNumer = 0;
-                            if (int.TryParse(matches, out nServicePackNumer))
                             {
                                 dVersion += nServicePackNumer;
                             }
