@@ -358,16 +358,15 @@ namespace AssistCentral
             catch { }
         }
         /// <summary>
-        /// True only when the Run value exists and is not blank. The key is opened for writing, so
-        /// a process without write access to HKLM also gets false, as do a missing key or a missing
-        /// value.
+        /// True only when the Run value exists and is not blank; a missing key or a missing value
+        /// gives false. The key is opened read-only, so an unelevated DetectBalloon can read it.
         /// </summary>
         static bool GetDetectOpenApp()
         {
             try
             {
                 using (RegistryKey fKey = Registry.LocalMachine
-                            .OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
+                            .OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", false))
                 {
                     return !string.IsNullOrWhiteSpace(fKey.GetValue("AssistCentralDetect", "")?.ToString() ?? "");
                 }

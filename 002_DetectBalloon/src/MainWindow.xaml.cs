@@ -1,4 +1,4 @@
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -252,11 +252,11 @@ namespace DetectBalloon
                
                 this.UpdateListInTask(ref currentDownloadList);
 
-                bool bIsDriverNew = currentDownloadList.Exists(x => x.DeviceTastList.Where(y => !y.bIsInstalled && y.eInstallType == InstallType.Driver_update).Count() > 0);
-                bool bIsFwNew = currentDownloadList.Exists(x => x.DeviceTastList.Where(y => !y.bIsInstalled && y.eInstallType == InstallType.FW_update).Count() > 0);
-                // Software counts only if it can be or already is downloaded. External updates
-                // whose name contains "DorteRo Diagnosis Tool" never raise the software flag.
-                bool bIsApNew = currentDownloadList.Exists(x => x.DeviceTastList.Where(y => !y.bIsInstalled && (y.bIsEnableDownload || y.bIsDownload) && ((y.eInstallType == InstallType.ExternalSoftUpdate && !y.strSoftwareName.Contains("DorteRo Diagnosis Tool")) || y.eInstallType == InstallType.InternalSoftUpdate)).Count() > 0);
+                bool bIsDriverNew = currentDownloadList.Exists(x => x.DeviceTastList.Where(y => !y.bIsInstalled && y.eInstallType == InstallType.DRIVER).Count() > 0);
+                bool bIsFwNew = currentDownloadList.Exists(x => x.DeviceTastList.Where(y => !y.bIsInstalled && y.eInstallType == InstallType.FIRMWARE).Count() > 0);
+                // Software counts only if it can be or already is downloaded. Software whose name
+                // contains "DorteRo Diagnosis Tool" never raises the software flag.
+                bool bIsApNew = currentDownloadList.Exists(x => x.DeviceTastList.Where(y => !y.bIsInstalled && (y.bIsEnableDownload || y.bIsDownload) && (y.eInstallType == InstallType.SOFTWARE || y.eInstallType == InstallType.UTILITY || y.eInstallType == InstallType.STREAM_ENGINE || y.eInstallType == InstallType.GAMING_UTILITY) && !y.strSoftwareName.Contains("DorteRo Diagnosis Tool")).Count() > 0);
 
                 if (bIsDriverNew || bIsFwNew || bIsApNew)
                 {

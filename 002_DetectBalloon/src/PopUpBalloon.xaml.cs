@@ -1,5 +1,5 @@
 using AssistCentral;
-using Hardcodet.Wpf.TaskbarNotification;
+using H.NotifyIcon;
 using System;
 using System.Runtime.InteropServices;
 using System.Timers;
@@ -80,7 +80,7 @@ namespace DetectBalloon
             }
         }
 
-        private void OnClickClose(object sender, MouseButtonEventArgs e)
+        private void OnClickClose(object sender, RoutedEventArgs e)
         {
             try
             {

@@ -57,18 +57,18 @@ namespace DetectBalloon
                     key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\WebInstaller", true);
 
                     // With no stored setting yet, the language comes from
-                    // AssistCentral.CulturesHelper instead of the registry.
-                    sLang = AssistCentral.CulturesHelper.getCulture().IetfLanguageTag;
+                    // LanguageSetting instead of the registry.
+                    sLang = LanguageSetting.Signleton.getCulture().IetfLanguageTag;
                 }
                 else
                 {
                     sLang = key.GetValue("Language") as string;
                     if (!string.IsNullOrWhiteSpace(sLang))
                     {
-                        AssistCentral.CulturesHelper.setingCulture(new System.Globalization.CultureInfo(strCurrentLanguage));
+                        LanguageSetting.Signleton.setingCulture(new System.Globalization.CultureInfo(strCurrentLanguage));
                         // Applied after strCurrentLanguage so that the stored language ends up in
                         // effect.
-                        AssistCentral.CulturesHelper.setingCulture(new System.Globalization.CultureInfo(sLang));
+                        LanguageSetting.Signleton.setingCulture(new System.Globalization.CultureInfo(sLang));
                     }
                 }
 
@@ -78,6 +78,8 @@ namespace DetectBalloon
                 if (c != null)
                 {
                     strCurrentLanguage = c.Name;
+                    // The catalogue is asked in the language 001's DeviceControl reads.
+                    Singleton.strCurrentLanguage = c.Name;
                     // Stores the normalized culture name, so the registry value matches
                     // strCurrentLanguage.
                     key.SetValue("Language", c.Name);

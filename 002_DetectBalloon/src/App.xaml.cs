@@ -54,8 +54,9 @@ namespace DetectBalloon {
                 AssistCentral.Singleton.oOsInfo.strReleaseId = AssistCentral.Singleton.oSystemInfo.oOsInfo.strReleaseId;
 
 
-                //  更新語系
-                CulturesHelper.InitCulturesHelper();
+                //  更新語系 (LanguageSetting reads RESOURCE\LANG under the working folder, which a
+                // start from the logon Run entry doesn't set)
+                System.IO.Directory.SetCurrentDirectory(SingletonBalloon.strCurrentLocation);
                 SingletonBalloon.UpdateLanguage();
                 MainWindow wnS2 = new MainWindow();
 
