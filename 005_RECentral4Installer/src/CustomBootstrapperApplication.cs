@@ -44,6 +44,7 @@ namespace RECentral4_Installer
             if (Command.Action == LaunchAction.Uninstall)
             {
                 Singleton.InstallViewModel.InstallerTitleString = string.Format((Singleton.View.TryFindResource("LAB_UNINSTALLATION_WELCOME") as string), strProductName);
+                Singleton.InstallViewModel.nCurrentPageNumber = (int)VIEWMODEL.PageNumber.UninstallMode;
             }
             else
             {
@@ -89,7 +90,7 @@ namespace RECentral4_Installer
                 else
                 {
                     Singleton.nCurrentInstallNumber = 2;
-                    Singleton.InstallViewModel.eInstallModeState = VIEWMODEL.InstallModeState.UpdateUninstall;
+                    Singleton.InstallViewModel.eUninstallModeState = VIEWMODEL.InstallModeState.UpdateUninstall;
                     Singleton.View.OnUninstallCkick();
 
                     // This blocks until the dispatcher is shut down, so Engine.Quit below sees the
@@ -180,15 +181,15 @@ namespace RECentral4_Installer
                      MessageWindow messageWindow2 = new MessageWindow(MessageWindow.MessageType.NONE);
 
                      {
-                         String strBtn1 = Singleton.View.TryFindResource("LAB_BACK") as string;
-                         String strBtn2 = Singleton.View.TryFindResource("LAB_INSTALL_CANCEL") as String;
+                         String strBackBtn = Singleton.View.TryFindResource("LAB_BACK") as string;
+                         String strCancelBtn = Singleton.View.TryFindResource("LAB_INSTALL_CANCEL") as String;
 
-                         String strTitle = string.Format((Singleton.View.TryFindResource("LAB_CANCEL_INSTALL_TITLE") as string), strProductName);
-                         String strContent = string.Format((Singleton.View.TryFindResource("LAB_CANCEL_INSTALL_CONTENT") as string), strProductName) + "\r\n" + string.Format((Singleton.View.TryFindResource("LAB_CANCEL_INSTALL_CONTENT_1") as string), strProductName);
+                         String strCancelTitle = string.Format((Singleton.View.TryFindResource("LAB_CANCEL_INSTALL_TITLE") as string), strProductName);
+                         String strCancelContent = string.Format((Singleton.View.TryFindResource("LAB_CANCEL_INSTALL_CONTENT") as string), strProductName) + "\r\n" + string.Format((Singleton.View.TryFindResource("LAB_CANCEL_INSTALL_CONTENT_1") as string), strProductName);
 
-                         messageWindow2.SetBtn(MessageWindow.ButtonNum.TWO, strBtn2, strBtn1);
-                         messageWindow2.SetTitle(strTitle);
-                         messageWindow2.SetMessageContent(strContent);
+                         messageWindow2.SetBtn(MessageWindow.ButtonNum.TWO, strCancelBtn, strBackBtn);
+                         messageWindow2.SetTitle(strCancelTitle);
+                         messageWindow2.SetMessageContent(strCancelContent);
                          messageWindow2.SetUrlInfo("DorteRo", "https://www.dortero.com/support/download", true);
 
                          if (Singleton.View != null && Singleton.View.IsActive)
@@ -223,7 +224,7 @@ namespace RECentral4_Installer
                 Singleton.InstallViewModel.strInstallPath = TOOL.Tool.GetOrginalPath();
                 Singleton.BootModel.SetTargetFolderPath(Singleton.InstallViewModel.strInstallPath);
 
-                Singleton.nCurrentPageNumber = 4;
+                Singleton.InstallViewModel.nCurrentPageNumber = (int)VIEWMODEL.PageNumber.Installing;
 
                 if (bIsCanUpdate == true)
                 {

@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Win32;
 using System.Linq;
-using System.Management;
 
 namespace RECentral4_Installer.TOOL
 {
@@ -386,7 +385,7 @@ namespace RECentral4_Installer.TOOL
                 if (key1 != null)
                 {
                     String[] names = key1.GetSubKeyNames();
-                    for (int i = 0; i < key1.SubKeyCount; i++)
+                    for (int i = 0; i < names.Length; i++)
                     {
                         RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(strPath + "\\" + names[i]);
                         if (key != null)
@@ -428,7 +427,7 @@ namespace RECentral4_Installer.TOOL
                             try
                             {
                                 String[] names = keyParent.GetSubKeyNames();
-                                for (int i = 0; i < keyParent.SubKeyCount; i++)
+                                for (int i = 0; i < names.Length; i++)
                                 {
                                     RegistryKey key = keyParent.OpenSubKey(names[i]);
                                     if (key != null)
@@ -471,7 +470,7 @@ namespace RECentral4_Installer.TOOL
                             try
                             {
                                 String[] names = keyParent.GetSubKeyNames();
-                                for (int i = 0; i < keyParent.SubKeyCount; i++)
+                                for (int i = 0; i < names.Length; i++)
                                 {
                                     RegistryKey key = keyParent.OpenSubKey(names[i]);
                                     if (key != null)
@@ -514,7 +513,7 @@ namespace RECentral4_Installer.TOOL
                 if (key1 != null)
                 {
                     String[] names = key1.GetSubKeyNames();
-                    for (int i = 0; i < key1.SubKeyCount; i++)
+                    for (int i = 0; i < names.Length; i++)
                     {
                         RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(strPath + "\\" + names[i]);
                         if (key != null)

@@ -12,7 +12,7 @@ using System.Windows.Navigation;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.Windows.Documents;
-using System.ServiceProcess;
+using BrineRen;
 using ListView = System.Windows.Controls.ListView;
 using ListViewItem = System.Windows.Controls.ListViewItem;
 using MessageBox = System.Windows.MessageBox;
@@ -99,12 +99,25 @@ namespace RECentral4_Installer.View
         }
 
         /// <summary>
-        /// Both uninstall modes checked here currently take no action.
+        /// Custom uninstall runs the uninstall string of each driver selected in the list; the
+        /// add/remove mode takes no action here.
         /// </summary>
         public void UnistallDriver()
         {
             if (vm.eUninstallModeState == InstallModeState.CustomUninstall)
-            { }
+            {
+                foreach (ListViewItem item in DriverListView.SelectedItems)
+                {
+                    try
+                    {
+                        Process.Start(new ProcessStartInfo("cmd.exe", "/c \"" + item.Tag + "\"") { CreateNoWindow = true, UseShellExecute = false }).WaitForExit();
+                    }
+                    catch (Exception ex)
+                    {
+                        Tool.DebugView("[UnistallDriver] " + ex.Message);
+                    }
+                }
+            }
 
 
             if ((vm.eUninstallModeState == InstallModeState.AddRemove))
@@ -332,6 +345,7 @@ namespace RECentral4_Installer.View
 
                 case (int)PageNumber.UninstallItems:
                     vm.nCurrentPageNumber = (int)PageNumber.UninstallInstalling;
+                    UnistallDriver();
                     OnUninstallCkick();
                     break;
 
@@ -448,7 +462,7 @@ namespace RECentral4_Installer.View
             var driverList = new List<DriverInfo>();
             // The driver list is filled through the ref argument; when it comes back empty the
             // list view keeps its previous items.
-            Tool.GetAVerDriverInfo(ref driverList);
+            Tool.GetDorteRoDriverInfo(ref driverList);
             if (driverList.Count == 0)
                 return;
 

@@ -1,0 +1,65 @@
+using System;
+using System.Windows;
+using System.Windows.Interop;
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
+
+namespace RECentral4_Installer
+{
+    /// <summary>
+    /// Drives Burn for the view model: bundle variables, plan then apply, and the exit code
+    /// handed to Engine.Quit.
+    /// </summary>
+    public class BootstrapperApplicationModel
+    {
+        /// <summary>The bundle variable that holds the install folder.</summary>
+        public const string InstallFolderVariable = "InstallFolder";
+
+        private IntPtr hwnd = IntPtr.Zero;
+
+        public BootstrapperApplicationModel(BootstrapperApplication bootstrapperApplication)
+        {
+            BootstrapperApplication = bootstrapperApplication;
+        }
+
+        public BootstrapperApplication BootstrapperApplication { get; private set; }
+
+        public int FinalResult { get; set; }
+
+        public string GetBurnVariable(string name)
+        {
+            return BootstrapperApplication.Engine.StringVariables.Contains(name) ? BootstrapperApplication.Engine.StringVariables[name] : "";
+        }
+
+        public void SetBurnVariable(string name, string value)
+        {
+            BootstrapperApplication.Engine.StringVariables[name] = value;
+        }
+
+        public void SetTargetFolderPath(string path)
+        {
+            SetBurnVariable(InstallFolderVariable, path);
+        }
+
+        /// <summary>The window is not shown yet, so its handle is created here for Apply.</summary>
+        public void SetWindowHandle(Window view)
+        {
+            hwnd = new WindowInteropHelper(view).EnsureHandle();
+        }
+
+        /// <summary>Plans the action; the view model applies it when planning completes.</summary>
+        public void PlanAction(LaunchAction action)
+        {
+            BootstrapperApplication.Engine.Plan(action);
+        }
+
+        public void ApplyAction()
+        {
+            BootstrapperApplication.Engine.Apply(hwnd);
+        }
+
+        public void LogMessage(string message)
+        {
+            BootstrapperApplication.Engine.Log(LogLevel.Standard, message);
+        }
+    }
+}
