@@ -64,6 +64,9 @@ namespace RECentral4_Installer.VIEWMODEL
                     vStartApVisibility = Visibility.Collapsed;
                 }
                 bIsApplyComplete = true;
+                // The window was closed to cancel: nothing is left to show, so the installer ends.
+                if (bIsCancelRequested)
+                    Singleton.Dispatcher.InvokeShutdown();
             };
         }
 
