@@ -128,8 +128,7 @@ namespace RECentral4_Installer.VIEWMODEL
                         if (!bIsApplyComplete)
                             model.FinalResult = 1602; // ERROR_INSTALL_USEREXIT
                         Singleton.Dispatcher.InvokeShutdown();
-                    },
-                    CanExecuteFunc = () => !bIsApplyComplete || !bIsComplete
+                    }
                 };
             }
         }
