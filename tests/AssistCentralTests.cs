@@ -82,6 +82,19 @@ namespace DorteRo.Tests
             Assert.Equal("12345", File.ReadAllText(Path.Combine(folder, "out", "setup.exe")));
             Assert.False(Tool.UnZip(zip, Path.Combine(folder, "out")));
         }
+
+        [Fact]
+        public void WindowsBuildNumberDecidesWindows10And11()
+        {
+            using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
+            {
+                key.SetValue("CurrentBuild", "19045");
+                OS_ENUM eWindows10 = new AverSystemInformation.SystemInfo().oOsInfo.eTag;
+                Assert.Equal(Environment.Is64BitOperatingSystem ? OS_ENUM.Windows_10_64 : OS_ENUM.Windows_10_32, eWindows10);
+                key.SetValue("CurrentBuild", "22631");
+                Assert.Equal(OS_ENUM.Windows_11, new AverSystemInformation.SystemInfo().oOsInfo.eTag);
+            }
+        }
     }
 }
 

@@ -52,7 +52,7 @@ namespace AverSystemInformation
                 Version version = Environment.OSVersion.Version;
                 int nBuild;
                 int.TryParse(oOsInfo.strBuild, out nBuild);
-                if (version.Major == 10)
+                if (version.Major == 10 || nBuild >= 10240)
                     oOsInfo.eTag = nBuild >= 22000 ? OS_ENUM.Windows_11 : (oOsInfo.bIsX64 ? OS_ENUM.Windows_10_64 : OS_ENUM.Windows_10_32);
                 else if (version.Major == 6 && version.Minor >= 2)
                     oOsInfo.eTag = oOsInfo.bIsX64 ? OS_ENUM.Windows_8_64 : OS_ENUM.Windows_8_32;

@@ -1132,7 +1132,9 @@ namespace AssistCentral
             string strDownloadUrlBackUp= oInfo.strDownloadUrlBackUp;
             double dDownloadSize= oInfo.dDownloadSize;
             string strShowDownload= oInfo.strShowDownload;
-            string strZipName= oInfo.zip_name;
+            string strZipName= GetOsSupportVersion(Singleton.oOsInfo.eTag, oInfo.zip_name.Replace("\\\\", "\\"));
+            if (string.IsNullOrWhiteSpace(strZipName))
+                strZipName = oInfo.zip_name;
             string strFileName = strDownloadUrl.Split('/').LastOrDefault();
             string strFileNameBackup = strDownloadUrlBackUp.Split('/').LastOrDefault();
             List<int> ShowDownloadList = new List<int>();

@@ -170,9 +170,10 @@ namespace DetectBalloon
  
         /// <summary>
         /// Can be called from timer or WMI threads; the dispatcher call moves the balloon onto the
-        /// UI thread. The three flags pick which parts the balloon text names.
+        /// UI thread. The three flags pick which parts the balloon text names; the product name
+        /// sets its title and picture.
         /// </summary>
-        public void PopUPMessage(bool bIsDriverNew, bool bIsFwNew, bool bIsApNew)
+        public void PopUPMessage(bool bIsDriverNew, bool bIsFwNew, bool bIsApNew, string strProductName)
         {
             try
             {
@@ -189,6 +190,8 @@ namespace DetectBalloon
                         SingletonBalloon.balloomVM.bFwNeedUpdate = bIsFwNew;
 
                         SingletonBalloon.balloomVM.bSoftwareNeedUpdate = bIsApNew;
+
+                        SingletonBalloon.balloomVM.strDeviceName = strProductName;
                         
                         // The balloon closes by itself after 20000 ms, that is 20 seconds.
                         this.TBI.ShowCustomBalloon(p, System.Windows.Controls.Primitives.PopupAnimation.Scroll, 20000);
@@ -260,7 +263,8 @@ namespace DetectBalloon
 
                 if (bIsDriverNew || bIsFwNew || bIsApNew)
                 {
-                    this.PopUPMessage(bIsDriverNew, bIsFwNew, bIsApNew);
+                    var oNewDevice = currentDownloadList.First(x => x.DeviceTastList.Exists(y => !y.bIsInstalled));
+                    this.PopUPMessage(bIsDriverNew, bIsFwNew, bIsApNew, oNewDevice.strProductName);
                 }
             }
             catch

@@ -1,6 +1,9 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Windows;
 using System.Windows.Interop;
+using System.Xml.Linq;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 
 namespace RECentral4_Installer
@@ -55,6 +58,19 @@ namespace RECentral4_Installer
         public void ApplyAction()
         {
             BootstrapperApplication.Engine.Apply(hwnd);
+        }
+
+        /// <summary>
+        /// The packages' installed size in bytes, summed from the BootstrapperApplicationData.xml
+        /// that Burn puts in the given folder; 0 when the file is not there.
+        /// </summary>
+        public static long GetInstalledSize(string folder)
+        {
+            string file = Path.Combine(folder, "BootstrapperApplicationData.xml");
+            if (!File.Exists(file))
+                return 0;
+            XNamespace ns = "http://schemas.microsoft.com/wix/2010/BootstrapperApplicationData";
+            return XDocument.Load(file).Root.Elements(ns + "WixPackageProperties").Sum(p => (long?)p.Attribute("InstalledSize") ?? 0);
         }
 
         public void LogMessage(string message)

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
@@ -19,6 +20,7 @@ namespace RECentral4_Installer.VIEWMODEL
         public InstallViewModel(BootstrapperApplicationModel _model)
         {
             model = _model;
+            lInstallFileSize = BootstrapperApplicationModel.GetInstalledSize(Path.GetDirectoryName(typeof(BootstrapperApplicationModel).Assembly.Location));
             BootstrapperApplication ba = model.BootstrapperApplication;
             ba.DetectRelatedBundle += (sender, e) =>
             {
@@ -29,9 +31,11 @@ namespace RECentral4_Installer.VIEWMODEL
                 else if (e.Operation == RelatedOperation.Downgrade)
                     nIsLatestVersion = -1;
             };
-            ba.DetectPackageComplete += (sender, e) =>
+            // Burn tells whether this bundle itself is installed; a package of the chain that is
+            // already on the machine does not make it so.
+            ba.DetectBegin += (sender, e) =>
             {
-                if (e.State == PackageState.Present)
+                if (e.Installed)
                 {
                     UninstallEnabled = true;
                     if (nIsLatestVersion > 0)
@@ -177,7 +181,13 @@ namespace RECentral4_Installer.VIEWMODEL
         public InstallModeState eUninstallModeState
         {
             get { return m_eUninstallModeState; }
-            set { m_eUninstallModeState = value; OnPropertyChanged("eUninstallModeState"); }
+            set
+            {
+                m_eUninstallModeState = value;
+                OnPropertyChanged("eUninstallModeState");
+                OnPropertyChanged("bUnInstallAPOnly");
+                OnPropertyChanged("bUnInstallAPOnlyWithoutSetting");
+            }
         }
 
         private bool m_UpdateEnabled_Major;
@@ -252,8 +262,6 @@ namespace RECentral4_Installer.VIEWMODEL
             set
             {
                 eUninstallModeState = value ? InstallModeState.ApOnlyUninstall : InstallModeState.CompleteUninstall;
-                OnPropertyChanged("bUnInstallAPOnly");
-                OnPropertyChanged("bUnInstallAPOnlyWithoutSetting");
             }
         }
 

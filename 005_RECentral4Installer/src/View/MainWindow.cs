@@ -29,8 +29,8 @@ namespace RECentral4_Installer.View
             var culturesHelper = new CulturesHelper(this);
             LoadNewLanguage();
             LoadLicense();
-            DataContext = viewModel;
             vm = viewModel;
+            DataContext = viewModel;
             // Closing the splash screen waits for Loaded so the bootstrapper's splash stays up
             // until this window can actually be shown.
             this.Loaded += (sender, e) => Singleton.Model.Engine.CloseSplashScreen();
