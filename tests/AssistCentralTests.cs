@@ -93,6 +93,7 @@ namespace DorteRo.Tests
                 Assert.Equal(Environment.Is64BitOperatingSystem ? OS_ENUM.Windows_10_64 : OS_ENUM.Windows_10_32, eWindows10);
                 key.SetValue("CurrentBuild", "22631");
                 Assert.Equal(OS_ENUM.Windows_11, new AverSystemInformation.SystemInfo().oOsInfo.eTag);
+                key.DeleteValue("CurrentBuild");
             }
         }
     }
