@@ -72,15 +72,52 @@ namespace DorteRo.Tests
             string file = Path.Combine(folder, "content", "setup.exe");
             File.WriteAllText(file, "12345");
             Assert.True(Tool.CheckFileSizeIsCorrect(5, file));
-            Assert.True(Tool.CheckFileSizeIsCorrect(0, file));
+            // An unknown size (a failed size query gives 0) or an empty file is not complete.
+            Assert.False(Tool.CheckFileSizeIsCorrect(0, file));
             Assert.False(Tool.CheckFileSizeIsCorrect(6, file));
             Assert.False(Tool.CheckFileSizeIsCorrect(5, file + ".missing"));
+            File.WriteAllText(file + ".empty", "");
+            Assert.False(Tool.CheckFileSizeIsCorrect(5, file + ".empty"));
 
             string zip = Path.Combine(folder, "package.zip");
             ZipFile.CreateFromDirectory(Path.Combine(folder, "content"), zip);
             Assert.True(Tool.UnZip(zip, Path.Combine(folder, "out")));
             Assert.Equal("12345", File.ReadAllText(Path.Combine(folder, "out", "setup.exe")));
             Assert.False(Tool.UnZip(zip, Path.Combine(folder, "out")));
+        }
+
+        [Fact]
+        public void StartedProgramIsNotBlockedByItsOwnOutput()
+        {
+            string marker = Path.Combine(Path.GetTempPath(), "dortero-001-" + Guid.NewGuid().ToString("N"));
+            // More output than a pipe holds, then a mark that the program got to its end.
+            Assert.True(Tool.ExecuteWithoutAnything("/bin/sh", "-c \"head -c 300000 /dev/zero | tr '\\0' ' ' >&2; touch " + marker + "\""));
+            for (int i = 0; i < 100 && !File.Exists(marker); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.True(File.Exists(marker));
+            File.Delete(marker);
+        }
+
+        [Fact]
+        public void AnalyticsQueueRunsAgainAfterShutdownAndStart()
+        {
+            var dispatcher = new GATOOL.GaDelaySendingDispatcher { nSleepTime = 0 };
+            dispatcher.Start();
+            System.Threading.Thread.Sleep(200);
+            dispatcher.Shutdown();
+            dispatcher.Start();
+            var ran = new System.Threading.ManualResetEventSlim();
+            dispatcher.PostTask(() => ran.Set());
+            Assert.True(ran.Wait(5000));
+            dispatcher.Shutdown();
+        }
+
+        [Fact]
+        public void ModifiedFlagOnAnItemWithoutContent()
+        {
+            var item = new ComboBoxItemData();
+            item.bModified = true;
+            Assert.Null(item.Content);
         }
 
         [Fact]

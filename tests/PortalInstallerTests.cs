@@ -59,10 +59,21 @@ namespace DorteRo.Tests
             Assert.Equal(0, helper.CheckUpdateVersion("1.2.3", "1.2.3"));
             Assert.Equal(-1, helper.CheckUpdateVersion("1.2.3", "1.3.0"));
             Assert.Equal(0, helper.CheckUpdateVersion("1.x.5", "1.9.5"));
-            Assert.Equal(0, helper.CheckUpdateVersion("1.2", "1.2.9"));
-            Assert.Equal(-1, helper.CheckUpdateVersion("1.2.3", "1.2"));
+            Assert.Equal(-1, helper.CheckUpdateVersion("1.2", "1.2.9"));
+            Assert.Equal(1, helper.CheckUpdateVersion("1.2.3", "1.2"));
+            Assert.Equal(0, helper.CheckUpdateVersion("1.2", "1.2.0"));
             Assert.Equal(-1, helper.CheckUpdateVersion("1.a", "1.2"));
             Assert.Equal(-1, helper.CheckUpdateVersion(null, "1.2"));
+
+            var list = new[] { "4.9.0.0", "4.10.0.0", "4.9.1.0" }.Select(v => new AVerUpdateInfoEx { NewVersion = v }).ToList();
+            helper.Sort(list);
+            Assert.Equal(new[] { "4.10.0.0", "4.9.1.0", "4.9.0.0" }, list.Select(i => i.NewVersion));
+        }
+
+        [Fact]
+        public void InstalledApplicationVersionIsEmptyWhenNotInstalled()
+        {
+            Assert.Equal("", DeviceHelper.GetRECentral4Ver());
         }
 
         [Fact]
@@ -77,6 +88,9 @@ namespace DorteRo.Tests
             Assert.Equal(-1, parser.GetDeviceInfo<int>(Card, CDeviceFeatureParser.DeviceFeature.DEFAULT_FPS));
             Assert.Equal(4u, parser.GetDeviceInfo<uint>(Card, CDeviceFeatureParser.DeviceFeature.SUPPORT_VIDEO_FORMAT));
             Assert.True(parser.GetDeviceInfo<bool>(Card, CDeviceFeatureParser.DeviceFeature.USE_ORIGINAL_PROP));
+            Assert.False(parser.GetDeviceInfo<bool>(Camera, CDeviceFeatureParser.DeviceFeature.USE_ORIGINAL_PROP));
+            // A present value asked for as the wrong type gives the default, not an exception.
+            Assert.Equal(0, parser.GetDeviceInfo<int>(Camera, CDeviceFeatureParser.DeviceFeature.IS_U3_DEVICE));
             Assert.Null(parser.GetDeviceInfo<string>(Card, CDeviceFeatureParser.DeviceFeature.FAQ_URL));
             Assert.Equal(new[] { "VID_07CA&PID_0553", "VEN_1461&DEV_0054" }, parser.GetAllDeviceList());
         }

@@ -36,10 +36,11 @@ namespace AssistCentral
                     this.dpiY = 1;
                 }
                 Point p = Application.Current.MainWindow.PointToScreen(new Point(0, 0));
-                // Example: main window at screen x 200 and 800 wide, this window 400 wide, dpiX 2.
-                // Left = 200/2 + (800-400)/2/2 = 100 + 100 = 200.
-                this.Left = p.X / this.dpiX + (Application.Current.MainWindow.ActualWidth - this.ActualWidth) / 2 / this.dpiX;
-                this.Top = p.Y / this.dpiY + (Application.Current.MainWindow.ActualHeight - this.ActualHeight) / 2 / this.dpiY;
+                // PointToScreen gives device pixels, so only that point is divided by the DPI; the
+                // actual sizes are already device-independent. Example: main window at screen x 200
+                // and 800 wide, this window 400 wide, dpiX 2. Left = 200/2 + (800-400)/2 = 300.
+                this.Left = p.X / this.dpiX + (Application.Current.MainWindow.ActualWidth - this.ActualWidth) / 2;
+                this.Top = p.Y / this.dpiY + (Application.Current.MainWindow.ActualHeight - this.ActualHeight) / 2;
             }
             catch { }
         }

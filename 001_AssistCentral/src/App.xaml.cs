@@ -103,7 +103,7 @@ namespace AssistCentral
             {
                 // CreateSubKey also opens the key when it already exists, so repeated starts do
                 // not fail here.
-                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DorteRo\AssistCentral\DownloadInfo");
+                Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DorteRo\AssistCentral\DownloadInfo").Close();
                 // The single-instance check comes after LoadInitLang because its message and
                 // button text are looked up with TryFindResource.
                 Singleton.LoadInitLang();
@@ -206,6 +206,7 @@ namespace AssistCentral
 
                 object objCurrentMajorVersionNumer = rk.GetValue("CurrentMajorVersionNumber");
                 object objCurrentMinorVersionNumer = rk.GetValue("CurrentMinorVersionNumber");
+                rk.Close();
                 string strCurrentMajorVersionNumer = objCurrentMajorVersionNumer != null ? objCurrentMajorVersionNumer.ToString() : "";
                 string strCurrentMinorVersionNumer = objCurrentMinorVersionNumer != null ? objCurrentMinorVersionNumer.ToString() : "";
 
@@ -323,9 +324,9 @@ namespace AssistCentral
                 // fallback below then decides the tag.
                 oOSInfo.strException = ex.Message;
             }
-            // Fallback used when no tag or name was found. Bitness here comes from the process
-            // rather than the OS, and Windows 11 has a single tag. Versions that GetWindowsVersion
-            // cannot name get a Windows 10 tag.
+            // Fallback used when no tag or name was found. Bitness comes from the OS, as above, and
+            // Windows 11 has a single tag. Versions that GetWindowsVersion cannot name get a
+            // Windows 10 tag.
             if ((oOSInfo.eTag == OS_ENUM.Init) || string.IsNullOrWhiteSpace(oOSInfo.strOsFormatName))
             {
                 oOSInfo.eTag = OS_ENUM.Other;
@@ -333,7 +334,7 @@ namespace AssistCentral
                 switch (GetWindowsVersion())
                 {
                     case GATOOL.GAControll.WindowsVersion.VISTA:
-                        if (Environment.Is64BitProcess)
+                        if (Environment.Is64BitOperatingSystem)
                         {
                             oOSInfo.eTag = OS_ENUM.Windows_Vista64;
                         }
@@ -343,7 +344,7 @@ namespace AssistCentral
                         }
                         break;
                     case GATOOL.GAControll.WindowsVersion.WIN_7:
-                        if (Environment.Is64BitProcess)
+                        if (Environment.Is64BitOperatingSystem)
                         {
                             oOSInfo.eTag = OS_ENUM.Windows_7_64;
                         }
@@ -353,7 +354,7 @@ namespace AssistCentral
                         }
                         break;
                     case GATOOL.GAControll.WindowsVersion.WIN_8:
-                        if (Environment.Is64BitProcess)
+                        if (Environment.Is64BitOperatingSystem)
                         {
                             oOSInfo.eTag = OS_ENUM.Windows_8_64;
                         }
@@ -363,7 +364,7 @@ namespace AssistCentral
                         }
                         break;
                     case GATOOL.GAControll.WindowsVersion.WIN_10:
-                        if (Environment.Is64BitProcess)
+                        if (Environment.Is64BitOperatingSystem)
                         {
                             oOSInfo.eTag = OS_ENUM.Windows_10_64;
                         }
@@ -376,7 +377,7 @@ namespace AssistCentral
                         oOSInfo.eTag = OS_ENUM.Windows_11;
                         break;
                     default:
-                        if (Environment.Is64BitProcess)
+                        if (Environment.Is64BitOperatingSystem)
                         {
                             oOSInfo.eTag = OS_ENUM.Windows_10_64;
                         }

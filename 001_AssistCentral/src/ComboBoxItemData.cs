@@ -84,10 +84,10 @@ namespace AssistCentral
             {
                 if (m_bModified == value) return;
                 m_bModified = value;
-                // Content must not be null when this flag changes, because ToString is called on
-                // it. A non-string Content is replaced by its string form, which is a new
-                // reference, so a Content change is raised and bound text refreshes.
-                Content = Content.ToString();
+                OnPropertyChanged("bModified");
+                // A non-string Content is replaced by its string form, which is a new reference, so
+                // a Content change is raised and bound text refreshes. A null Content stays null.
+                Content = Content?.ToString();
                 
             }
         }

@@ -344,6 +344,12 @@ namespace AssistCentral
                         TaskVm.oSameItemDifferenceVersion = item;
                         TaskVm.bIsSelected = true;
 
+                        // CheckFileIsExist relies on dDownloadSize, so the task must finish
+                        // initialising first.
+                        while (!TaskVm.bIsInitFinished)
+                        {
+                            System.Threading.Thread.Sleep(500);
+                        }
                         // Installed state comes from the package's own GetState, which can only be
                         // read after the package is on disk.
                         if (CheckFileIsExist(TaskVm))

@@ -199,11 +199,13 @@ namespace AssistCentral
                         }
                     });
                     Tool.SetComputerOpenApp(true);
+                    // Only items whose download succeeded are installed; a failed one has no
+                    // complete file to run.
                     foreach (var item in SilentList)
                     {
                         try
                         {
-                            if (item.bInitFinished == true)
+                            if (item.bInitFinished == true && item.bIsSuccess == true)
                             {
                                 try
                                 {
@@ -219,7 +221,7 @@ namespace AssistCentral
                     }
                     foreach (var item in GuiList)
                     {
-                        if (item.bInitFinished == true)
+                        if (item.bInitFinished == true && item.bIsSuccess == true)
                         {
                             try
                             {

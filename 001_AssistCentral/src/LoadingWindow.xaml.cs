@@ -33,10 +33,11 @@ namespace AssistCentral
                     this.dpiY = 1;
                 }
                 Point p = Application.Current.MainWindow.PointToScreen(new Point(0, 0));
-                // Example with dpiX 1: main window at x 200 and 800 wide, this window 400 wide.
-                // Left = 200 + 200 = 400.
-                this.Left = p.X / this.dpiX + (Application.Current.MainWindow.ActualWidth - this.ActualWidth) / 2 / this.dpiX;
-                this.Top = p.Y / this.dpiY + (Application.Current.MainWindow.ActualHeight - this.ActualHeight) / 2 / this.dpiY;
+                // PointToScreen gives device pixels, so only that point is divided by the DPI; the
+                // actual sizes are already device-independent. Example with dpiX 1: main window at
+                // x 200 and 800 wide, this window 400 wide. Left = 200 + 200 = 400.
+                this.Left = p.X / this.dpiX + (Application.Current.MainWindow.ActualWidth - this.ActualWidth) / 2;
+                this.Top = p.Y / this.dpiY + (Application.Current.MainWindow.ActualHeight - this.ActualHeight) / 2;
             }
             catch { }
         }

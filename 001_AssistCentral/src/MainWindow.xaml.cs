@@ -130,7 +130,8 @@ namespace AssistCentral
         /// <summary>
         /// Creates the folder if it is missing, then requires free space on its drive of at least
         /// 1.2 times the full download size. For example, a size of 1,000,000 bytes needs 1,200,000
-        /// bytes free. Failures, such as an invalid path, are ignored.
+        /// bytes free. A folder on a network path is not checked. Failures, such as an invalid path,
+        /// are ignored.
         /// </summary>
         private void OnClickDownload(object sender, RoutedEventArgs e)
         {
@@ -141,8 +142,9 @@ namespace AssistCentral
                     Directory.CreateDirectory(Singleton.vmMainWindow.strPath);
                 }
                 DirectoryInfo rootDir = new DirectoryInfo(Singleton.vmMainWindow.strPath);
-                var drive = System.IO.DriveInfo.GetDrives().FirstOrDefault(x => x.RootDirectory.Name.Equals(rootDir.Root.Name));
-                if (drive.TotalFreeSpace < Singleton.vmMainWindow.dTotalSize_FullVersion * 1.2)
+                var drive = System.IO.DriveInfo.GetDrives().FirstOrDefault(x => x.RootDirectory.Name.Equals(rootDir.Root.Name, StringComparison.OrdinalIgnoreCase));
+                // A network path has no drive in the list, so its free space is not checked.
+                if (drive != null && drive.TotalFreeSpace < Singleton.vmMainWindow.dTotalSize_FullVersion * 1.2)
                 {
                     MessageBoxWindow _msgboxWindow = new MessageBoxWindow(new VIEWMODEL.MessageBoxWindowViewModel
                     {

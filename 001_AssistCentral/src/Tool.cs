@@ -76,7 +76,8 @@ namespace AssistCentral
 
                 if (fBitRatePerSec > 0)
                 {
-                    nFreeSec = (int)((float)((nTotalNumberOfFreeMByte - 500) * 1024) / fBitRatePerSec);
+                    // 500 MB are kept free, so a disk with less gives no recording time.
+                    nFreeSec = nTotalNumberOfFreeMByte > 500 ? (int)((float)((nTotalNumberOfFreeMByte - 500) * 1024) / fBitRatePerSec) : 0;
                 }
                 else
                 {
@@ -111,9 +112,11 @@ namespace AssistCentral
                 {
                     ProcessStartInfo info = new ProcessStartInfo()
                     {
+                        // Output is not redirected: nothing reads it, and a full pipe would block
+                        // the program.
                         UseShellExecute = false,
-                        RedirectStandardOutput = true,
-                        RedirectStandardError = true,
+                        RedirectStandardOutput = false,
+                        RedirectStandardError = false,
                         CreateNoWindow = true,
                         FileName = fullPath,
                         Arguments = command,
@@ -366,7 +369,7 @@ namespace AssistCentral
             try
             {
                 var listRequest = (FtpWebRequest)WebRequest.Create(url);
-                listRequest.Method = WebRequestMethods.Ftp.DownloadFile;
+                listRequest.Method = WebRequestMethods.Ftp.GetFileSize;
                 using (var listResponse = (FtpWebResponse)listRequest.GetResponse())
                 {
                     dTotalSize = listResponse.ContentLength;
@@ -425,7 +428,8 @@ namespace AssistCentral
                 if (oFile != null && oFile.Exists)
                 {
                     double dFileSize = oFile.Length;
-                    bIsCorrect = (dFileSize == dTotalSize || dFileSize == 0 || dTotalSize == 0);
+                    // Only a known, non-zero size that the file matches counts as complete.
+                    bIsCorrect = (dFileSize == dTotalSize && dTotalSize > 0);
                 }
             }
             catch
@@ -762,13 +766,13 @@ namespace AssistCentral
                 {
                     if (bIsSetCurrentAppOn)
                     {
-                        RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
-                        rk.SetValue("AssistCentralLauncher", oFileInfo.DirectoryName + "\\AssistCentralLauncher.exe");                        
+                        using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
+                            rk.SetValue("AssistCentralLauncher", oFileInfo.DirectoryName + "\\AssistCentralLauncher.exe");
                     }
                     else
                     {
-                        RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true);
-                        rk.DeleteValue("AssistCentralLauncher", false);
+                        using (RegistryKey rk = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run", true))
+                            rk.DeleteValue("AssistCentralLauncher", false);
                     }
                 }                
             }

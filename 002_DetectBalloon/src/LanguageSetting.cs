@@ -57,6 +57,7 @@ namespace DetectBalloon
                         if (tempCulture != null)
                         {
                             _supportedCultures.Add(tempCulture);
+                            m_listSupportCultures.Add(tempCulture);
                             // This is a substring match. With OS tag "en-US", both "en.xaml" and
                             // "en-US.xaml" match, and the last match in file order wins.
                             if (strOSLanguage.ToLower().Contains(tempCulture.ToString().ToLower()))

@@ -119,18 +119,17 @@ namespace DetectBalloon
         List<DeviceItemViewModel> vmTempList = new List<DeviceItemViewModel>();   
 
         /// <summary>
-        /// Runs a check only when the count of enumerated devices changes and either grows or
-        /// brings in an ID not seen before. A list that shrinks to removals alone just refreshes
-        /// pnpidList.
+        /// Runs a check only when the list of enumerated devices grows or brings in an ID not seen
+        /// before. A list that shrinks to removals alone just refreshes pnpidList.
         /// </summary>
         private void PlugInEventOccur(object sender, EventArrivedEventArgs e)
         {
             try
             { 
                 List<DeviceStatus.DeviceStatusStruct> lst = Singleton.oDeviceHelper.EnumDorteroDevice();
-                // Equal counts are skipped, so swapping one device for another between two events
-                // goes unnoticed.
-                if (pnpidList.Count != lst.Count)
+                // Equal counts go on only when an ID is new, as when one device was swapped for
+                // another between two events.
+                if (pnpidList.Count != lst.Count || lst.Select(x => x.PnPID).Except(pnpidList).Any())
                 {
                     if (pnpidList.Count < lst.Count)
                     {  

@@ -168,6 +168,8 @@ namespace DetectBalloon
             // hosting popup.
             try
             {
+                // The balloon is gone, so its close timer stops for good.
+                Timer2Close.Dispose();
                 // A parent that is not a Popup throws here and the catch absorbs it. With no
                 // parent the cast gives null and nothing happens.
                 Popup pp = (Popup)this.Parent;

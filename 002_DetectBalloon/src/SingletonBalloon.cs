@@ -53,7 +53,7 @@ namespace DetectBalloon
                 Microsoft.Win32.RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\WebInstaller", true);
                 if (key == null)
                 {
-                    Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DorteRo\WebInstaller");
+                    Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DorteRo\WebInstaller").Close();
                     key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\WebInstaller", true);
 
                     // With no stored setting yet, the language comes from
@@ -83,6 +83,7 @@ namespace DetectBalloon
                     // Stores the normalized culture name, so the registry value matches
                     // strCurrentLanguage.
                     key.SetValue("Language", c.Name);
+                    key.Close();
                 }
             }
             catch

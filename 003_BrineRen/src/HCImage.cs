@@ -73,24 +73,37 @@ namespace BrineRen
         protected override HitTestResult HitTestCore(PointHitTestParameters hitTestParameters)
         {
             if (bProcess) return new PointHitTestResult(this, hitTestParameters.HitPoint);
+            // Only a bitmap has pixels to read; without one (no Source, or a drawing) the image's
+            // own drawn content decides the hit.
+            BitmapSource image = Source as BitmapSource;
+            if (null == image) return base.HitTestCore(hitTestParameters);
             bProcess = true;
-            // The cast requires Source to be a BitmapSource.
-            BitmapSource image = (BitmapSource)Source;
-            // Maps the point from layout units to bitmap pixels. A click at X 50 on a 100-wide
-            // element over a 200-pixel bitmap reads column 100.
-            int x = (int)(hitTestParameters.HitPoint.X / ActualWidth * image.PixelWidth);
-            int y = (int)(hitTestParameters.HitPoint.Y / ActualHeight * image.PixelHeight);
-            // A point on the far edge maps to PixelWidth, one past the last column, so it is
-            // clamped to the last column.
-            if (x >= image.PixelWidth) x = image.PixelWidth - 1;
-            if (y >= image.PixelHeight) y = image.PixelHeight - 1;
-            // Copies one pixel into 4 bytes with a stride of 4. The fourth byte is alpha in 32-bit
-            // BGRA pixels, and 0 makes the result null, so the click passes through.
-            byte[] data = new byte[4];
-            image.CopyPixels(new Int32Rect(x, y, 1, 1), data, 4, 0);
-            bProcess = false;
-            if (data[3] <= 0) return null;
-            return new PointHitTestResult(this, hitTestParameters.HitPoint);
+            try
+            {
+                // Maps the point from layout units to bitmap pixels. A click at X 50 on a 100-wide
+                // element over a 200-pixel bitmap reads column 100.
+                int x = (int)(hitTestParameters.HitPoint.X / ActualWidth * image.PixelWidth);
+                int y = (int)(hitTestParameters.HitPoint.Y / ActualHeight * image.PixelHeight);
+                // A point on the far edge maps to PixelWidth, one past the last column, so it is
+                // clamped to the last column.
+                if (x >= image.PixelWidth) x = image.PixelWidth - 1;
+                if (y >= image.PixelHeight) y = image.PixelHeight - 1;
+                // Other formats (24-bit, indexed, ...) are read as 32-bit BGRA, so the fourth
+                // byte is always alpha (255 where the source has none).
+                if (image.Format != PixelFormats.Bgra32) image = new FormatConvertedBitmap(image, PixelFormats.Bgra32, null, 0);
+                // Copies one pixel into 4 bytes with a stride of 4. An alpha of 0 makes the result
+                // null, so the click passes through.
+                byte[] data = new byte[4];
+                image.CopyPixels(new Int32Rect(x, y, 1, 1), data, 4, 0);
+                if (data[3] <= 0) return null;
+                return new PointHitTestResult(this, hitTestParameters.HitPoint);
+            }
+            finally
+            {
+                // Cleared on every path, so a failed read does not leave every HCImage hit
+                // everywhere.
+                bProcess = false;
+            }
         }
      
         public ImageSource ImageNormal

@@ -519,12 +519,19 @@ namespace PortalInatallerdll
                             }
                             break;
 
+                        case DeviceFeature.USE_ORIGINAL_PROP:
+                        case DeviceFeature.RESET_AUDIO_MIXER:
+                            {
+                                // Hex flags read as bool, the same type as their defaults above:
+                                // "0" gives false, any other number true.
+                                objVal = Convert.ToInt32((string)objVal, 16) != 0;
+                            }
+                            break;
+
                         case DeviceFeature.DEFAULT_TAB_INDEX:
                         case DeviceFeature.DECODER_DESCRIPTION:
                         case DeviceFeature.OPEN_BUFFER_SWITCH:
-                        case DeviceFeature.USE_ORIGINAL_PROP:
                         case DeviceFeature.DEFAULT_FPS:
-                        case DeviceFeature.RESET_AUDIO_MIXER:
                         case DeviceFeature.FIX_AUDIO_PTS_JUMP:
                         case DeviceFeature.REDUCE_FPS_WITH_INTERLACE:
                         case DeviceFeature.SPEED_TEST_BIT:
@@ -555,6 +562,7 @@ namespace PortalInatallerdll
                         default:
                             break;
                     }
+                return (T)objVal;
             }
             catch (Exception)
             {

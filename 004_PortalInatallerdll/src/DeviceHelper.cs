@@ -253,14 +253,14 @@ namespace PortalInatallerdll
                     if (strRECPath == null)
                         strRECPath = string.Empty;
                 }
+
+                // With no registry entry the path is empty, so the file looked up is "\RECentral
+                // 4.exe"; a missing file throws, and the catch gives an empty version.
+                return FileVersionInfo.GetVersionInfo(strRECPath + @"\RECentral 4.exe").ProductVersion;
             }
             catch (Exception)
             { }
-            
-            // With no registry entry the path is empty, so the file looked up is "\RECentral
-            // 4.exe"; a missing file throws out of this method, since this call is outside the
-            // try.
-            return FileVersionInfo.GetVersionInfo(strRECPath + @"\RECentral 4.exe").ProductVersion;
+            return string.Empty;
         }
 
         /// <summary>

@@ -221,18 +221,19 @@ namespace PortalInatallerdll
 
             try
             {
-                // Only the new version's part count drives the loop; if the old version has fewer
-                // parts the index throws and the catch returns -1, e.g. "1.2.3" against "1.2"
-                // gives -1.
-                for (int k = 0; k < strNewList.Length; k++)
+                // The longer version's part count drives the loop, and a part missing from the
+                // shorter one counts as 0, e.g. "1.2.3" against "1.2" gives 1.
+                for (int k = 0; k < Math.Max(strNewList.Length, strOldList.Length); k++)
                 {
+                    string strNewPart = k < strNewList.Length ? strNewList[k] : "0";
+                    string strOldPart = k < strOldList.Length ? strOldList[k] : "0";
                     // A part containing "x" in either string is treated as a wildcard and skipped,
                     // so "1.x.5" against "1.9.5" compares equal.
-                    if ((!strNewList[k].ToLower().Contains("x")) && (!strOldList[k].ToLower().Contains("x")))
+                    if ((!strNewPart.ToLower().Contains("x")) && (!strOldPart.ToLower().Contains("x")))
                     {
                         int nNew = -1;
                         int nOld = -1;
-                        if (int.TryParse(strNewList[k], out nNew) && int.TryParse(strOldList[k], out nOld))
+                        if (int.TryParse(strNewPart, out nNew) && int.TryParse(strOldPart, out nOld))
                         {
 
                             if (nNew > nOld)
@@ -252,8 +253,8 @@ namespace PortalInatallerdll
 
                     }
                 }
-                // Reached when every compared part is equal or skipped; extra parts in the old
-                // version are ignored, so "1.2" against "1.2.9" gives 0.
+                // Reached when every compared part is equal or skipped, so "1.2" against "1.2.0"
+                // gives 0.
                 return 0;
             }
             catch (Exception)
@@ -263,8 +264,7 @@ namespace PortalInatallerdll
         }
 
         /// <summary>
-        /// Sorts in place, descending by ordinal-culture string CompareTo on NewVersion; a null
-        /// NewVersion on the left-hand item would throw.
+        /// Sorts in place, newest NewVersion first, comparing the versions part by part.
         /// </summary>
         public bool Sort(List<AVerUpdateInfoEx> list)
         {
@@ -272,9 +272,8 @@ namespace PortalInatallerdll
             {
                 list.Sort((AVerUpdateInfoEx x, AVerUpdateInfoEx y) =>
                 {
-                    // Negating the comparison reverses the default ascending order so the first
-                    // item is the highest string.
-                    return -x.NewVersion.CompareTo(y.NewVersion);
+                    // Numbers, not text: "4.10" sorts before "4.9". Equal versions give 0.
+                    return x.NewVersion == y.NewVersion ? 0 : CheckUpdateVersion(y.NewVersion, x.NewVersion);
                 });
 
                 return true;

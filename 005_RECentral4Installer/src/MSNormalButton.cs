@@ -206,12 +206,12 @@ namespace RECentral4_Installer
                 //按钮宽度可以为空，返回空不影响布局
                 return values[0];
             } //End if
-            // Both values are turned to text and read back with the binding culture's number
-            // format, so any value whose ToString parses as a number is accepted. A value that
-            // does not parse throws a FormatException, and fewer than two entries in values throws
-            // an IndexOutOfRangeException.
-            double w = double.Parse(values[0].ToString(), culture.NumberFormat);
-            double p = double.Parse(values[1].ToString(), culture.NumberFormat);
+            // Both values are converted with the binding culture's number format, so a number
+            // stays the same number and text is read in that one culture. A value that does not
+            // convert throws a FormatException or InvalidCastException, and fewer than two entries
+            // in values throws an IndexOutOfRangeException.
+            double w = System.Convert.ToDouble(values[0], culture.NumberFormat);
+            double p = System.Convert.ToDouble(values[1], culture.NumberFormat);
             // The middle section gets the total width minus p taken off each side, with p standing
             // for the width of one end cap. For example, w = 120 and p = 10 give 120 - 20 = 100.
             double r = w - p * 2;

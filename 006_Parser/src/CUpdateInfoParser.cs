@@ -238,16 +238,17 @@ namespace Parser
             string[] strNewVersionNumbers = strNewVersion.Split('.');
             int[] newVersionNumbers = new int[4];
             
-            for (int i = 0; i < strNewVersionNumbers.Length; ++i)
+            // Up to four parts are compared; a part that is not a number counts as 0.
+            for (int i = 0; i < strNewVersionNumbers.Length && i < newVersionNumbers.Length; ++i)
             {
-                newVersionNumbers[i] = Convert.ToInt32(strNewVersionNumbers[i]);
+                int.TryParse(strNewVersionNumbers[i], out newVersionNumbers[i]);
             }
 
             string[] strOldVersionNumbers = strOldVersion.Split('.');
             int[] oldVersionNumbers = new int[4];
-            for (int j = 0; j < strOldVersionNumbers.Length; ++j)
+            for (int j = 0; j < strOldVersionNumbers.Length && j < oldVersionNumbers.Length; ++j)
             {
-                oldVersionNumbers[j] = Convert.ToInt32(strOldVersionNumbers[j]);
+                int.TryParse(strOldVersionNumbers[j], out oldVersionNumbers[j]);
             }
             // check version number
             for (int i = 0; i < oldVersionNumbers.Length; ++i)
@@ -276,16 +277,17 @@ namespace Parser
             string[] strNewVersionNumbers = strNewVersion.Split('.');
             int[] newVersionNumbers = new int[4];
 
-            for (int i = 0; i < strNewVersionNumbers.Length; ++i)
+            // Up to four parts are compared; a part that is not a number counts as 0.
+            for (int i = 0; i < strNewVersionNumbers.Length && i < newVersionNumbers.Length; ++i)
             {
-                newVersionNumbers[i] = Convert.ToInt32(strNewVersionNumbers[i]);
+                int.TryParse(strNewVersionNumbers[i], out newVersionNumbers[i]);
             }
 
             string[] strOldVersionNumbers = strOldVersion.Split('.');
             int[] oldVersionNumbers = new int[4];
-            for (int j = 0; j < strOldVersionNumbers.Length; ++j)
+            for (int j = 0; j < strOldVersionNumbers.Length && j < oldVersionNumbers.Length; ++j)
             {
-                oldVersionNumbers[j] = Convert.ToInt32(strOldVersionNumbers[j]);
+                int.TryParse(strOldVersionNumbers[j], out oldVersionNumbers[j]);
             }
             // check version number
             for (int i = 0; i < oldVersionNumbers.Length; ++i)

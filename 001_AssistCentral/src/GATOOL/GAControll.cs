@@ -170,10 +170,11 @@ namespace GATOOL
             //***********************************************************
             lock(oLock)
             {
-                if (!bIsAlreadySetInfo)
+                if (!bIsAlreadySetInfo && (ThreadToFillExtension == null || !ThreadToFillExtension.IsAlive))
                 {
                     // The hardware fields are filled on a background thread. A new thread starts
-                    // only while bIsAlreadySetInfo is false, and only the worker sets that flag.
+                    // only while bIsAlreadySetInfo is false and no earlier fill is still running,
+                    // and only the worker sets that flag.
                     ThreadToFillExtension = new Thread(o =>
                     {
                         try

@@ -75,6 +75,9 @@ namespace GATOOL
         {
             isShutdown = false;
             bCanAdd = true;
+            // A Shutdown left the token canceled; the new loop gets a fresh one.
+            if (cts.IsCancellationRequested)
+                cts = new CancellationTokenSource();
             if (dispatchThread != null && dispatchThread.IsAlive)
                 dispatchThread.Abort();
             dispatchThread = null;
@@ -92,7 +95,11 @@ namespace GATOOL
                              {
                                  if(oCustom.bIsShutDownAction)
                                  {
-                                     break;
+                                     // A marker left from an earlier Shutdown does not stop a
+                                     // loop that Start began again.
+                                     if (isShutdown)
+                                         break;
+                                     continue;
                                  }
                                  // With nLessNumber = 1, three posts inside the sleep window run
                                  // only the last one; the first two are dropped.

@@ -280,16 +280,17 @@ namespace AssistCentral.VIEWMODEL
                                     {
                                         // Software-like tasks can be shared by several devices, so
                                         // one is skipped when an existing entry has the same
-                                        // primary URL, the same backup URL, or the same version
-                                        // name together with the same non-blank software name.
+                                        // non-blank primary URL, the same non-blank backup URL, or
+                                        // the same version name together with the same non-blank
+                                        // software name.
                                         // Driver and firmware tasks are always added.
                                         if (oTask.eInstallType == InstallType.SOFTWARE ||
                                              oTask.eInstallType == InstallType.GAMING_UTILITY ||
                                                oTask.eInstallType == InstallType.STREAM_ENGINE)
                                         {
                                             if(oInstallItemList.FirstOrDefault(
-                                              x => x.strDownloadUrl.Equals(oTask.strDownloadUrl)
-                                              || x.strDownloadUrlBackup.Equals(oTask.strDownloadUrlBackup)
+                                              x => (!string.IsNullOrWhiteSpace(oTask.strDownloadUrl) && x.strDownloadUrl.Equals(oTask.strDownloadUrl))
+                                              || (!string.IsNullOrWhiteSpace(oTask.strDownloadUrlBackup) && x.strDownloadUrlBackup.Equals(oTask.strDownloadUrlBackup))
                                               || (x.strSingleVersionName.Equals(oTask.strSingleVersionName)
                                               && !string.IsNullOrWhiteSpace(x.strSoftwareName)
                                               && !string.IsNullOrWhiteSpace(oTask.strSoftwareName)
@@ -453,7 +454,9 @@ namespace AssistCentral.VIEWMODEL
                 }
                 catch (Exception ee)
                 {
-
+                    // Detection failed and the cleared list stays empty, so the no-device
+                    // message shows.
+                    bShowNoDevice = true;
                 }
                 try
                 {

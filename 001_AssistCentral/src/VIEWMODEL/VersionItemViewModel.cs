@@ -248,6 +248,11 @@ namespace AssistCentral.VIEWMODEL
         }
         public VersionItemViewModel CloneVersionItemVm()
         {
+            // The size check updates only this item, so the clone is taken once it has finished.
+            while (!bIsInitFinished)
+            {
+                Thread.Sleep(500);
+            }
             var oItemClone = Clone() as VersionItemViewModel;
             
 

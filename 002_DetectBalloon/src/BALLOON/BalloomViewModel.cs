@@ -277,9 +277,11 @@ namespace DetectBalloon.BALLOON
             set
             {
                 RegistryKey key;
-                using (key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\DorteRo\RECentral 3\", true))             
+                // Opening the key for writing throws without administrator rights, so it is done
+                // inside the try.
+                try
                 {
-                    try
+                    using (key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\DorteRo\RECentral 3\", true))
                     {
                         if (key == null)
                             key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\DorteRo\RECentral 3\");                  
@@ -308,9 +310,9 @@ namespace DetectBalloon.BALLOON
 
                         OnPropertyChanged("bIsWait");
                     }
-                    catch (Exception ex)
-                    {
-                    }
+                }
+                catch (Exception ex)
+                {
                 }
             }
         }
@@ -320,8 +322,7 @@ namespace DetectBalloon.BALLOON
             get { return m_bIsUpdate; }
             set
             {
-                // Any assignment sets m_bIsUpdate to true, whatever value was passed.
-                m_bIsUpdate = true;
+                m_bIsUpdate = value;
 
                 OnPropertyChanged("visCheckWait");
 

@@ -44,6 +44,7 @@ namespace PortalInatallerdll.DeviceInfo
                     // The Driver value names the device's class-and-instance subkey under
                     // Control\Class, which holds the driver details.
                     object val = newKey.GetValue("Driver");
+                    newKey.Close();
                     if (val != null)
                     {
                         strTemp = val.ToString();
@@ -52,6 +53,7 @@ namespace PortalInatallerdll.DeviceInfo
                         if (newKey != null)
                         {
                             object val2 = newKey.GetValue("DriverVersion");
+                            newKey.Close();
                             if (val2 != null)
                             {
                                 strDriverVer = val2.ToString();
@@ -97,6 +99,7 @@ namespace PortalInatallerdll.DeviceInfo
                 if (newKey != null)
                 {
                     object val = newKey.GetValue("Driver");
+                    newKey.Close();
                     if (val != null)
                     {
                         strTemp = val.ToString();
@@ -105,6 +108,7 @@ namespace PortalInatallerdll.DeviceInfo
                         if (newKey != null)
                         {
                             object val2 = newKey.GetValue("ProviderName");
+                            newKey.Close();
                             if (val2 != null)
                             {
                                 strProviderName = val2.ToString();

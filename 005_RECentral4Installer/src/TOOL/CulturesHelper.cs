@@ -178,6 +178,7 @@ namespace RECentral4_Installer.TOOL
                             // "as String" yields null for a missing or non-string value, which the
                             // blank check below handles.
                             langs = key.GetValue("LocaleName") as String;
+                            key.Close();
                         }
                     }
                     catch (Exception ex)

@@ -56,7 +56,8 @@ namespace RECentral4_Installer.TOOL
                 // When the source key is absent, the copy throws after creating an empty
                 // destination key, and false is returned. An existing destination is merged into
                 // rather than replaced.
-                RenameSubKey(parentKey, strSourceKeyName, strDestinationKeyName);
+                using (parentKey)
+                    RenameSubKey(parentKey, strSourceKeyName, strDestinationKeyName);
                 return true;
             }
             catch
@@ -88,14 +89,14 @@ namespace RECentral4_Installer.TOOL
         private static Boolean CopyKey(RegistryKey parentKey, String keyNameToCopy, String newKeyName)
         {
             //Create new key
-            RegistryKey destinationKey = parentKey.CreateSubKey(newKeyName);
-
+            using (RegistryKey destinationKey = parentKey.CreateSubKey(newKeyName))
             //Open the sourceKey we are copying from
-            RegistryKey sourceKey = parentKey.OpenSubKey(keyNameToCopy);
-
-            // CreateSubKey opens an existing key instead of failing, so copied values land on top
-            // of whatever the destination already held.
-            RecurseCopyKey(sourceKey, destinationKey);
+            using (RegistryKey sourceKey = parentKey.OpenSubKey(keyNameToCopy))
+            {
+                // CreateSubKey opens an existing key instead of failing, so copied values land on
+                // top of whatever the destination already held.
+                RecurseCopyKey(sourceKey, destinationKey);
+            }
 
             return true;
         }
@@ -109,7 +110,8 @@ namespace RECentral4_Installer.TOOL
             String[] valueNames = sourceKey.GetValueNames();
             foreach (String valueName in valueNames)
             {
-                Object objValue = sourceKey.GetValue(valueName);
+                // Read unexpanded, so an expandable string keeps its environment variables.
+                Object objValue = sourceKey.GetValue(valueName, null, RegistryValueOptions.DoNotExpandEnvironmentNames);
                 RegistryValueKind valKind = sourceKey.GetValueKind(valueName);
                 // Passing the kind keeps each value's registry type, such as DWORD, multi-string
                 // or binary. Without it, SetValue would infer the type from the object.
@@ -122,9 +124,9 @@ namespace RECentral4_Installer.TOOL
             String[] sSubKeys = sourceKey.GetSubKeyNames();
             foreach (String sSubKeyName in sSubKeys)
             {
-                RegistryKey sourceSubKey = sourceKey.OpenSubKey(sSubKeyName);
-                RegistryKey destSubKey = destinationKey.CreateSubKey(sSubKeyName);
-                RecurseCopyKey(sourceSubKey, destSubKey);
+                using (RegistryKey sourceSubKey = sourceKey.OpenSubKey(sSubKeyName))
+                using (RegistryKey destSubKey = destinationKey.CreateSubKey(sSubKeyName))
+                    RecurseCopyKey(sourceSubKey, destSubKey);
             }
         }
 
@@ -292,6 +294,7 @@ namespace RECentral4_Installer.TOOL
                                 Tool.DebugView("[TryToDeleteRegAfterUninstall][32] strPath Fail" + strPath);
                                 Tool.DebugView("[TryToDeleteRegAfterUninstall][32] ex Fail, " + ex.Message);
                             }
+                            keyParent.Close();
 
                         }
                     }
@@ -326,6 +329,7 @@ namespace RECentral4_Installer.TOOL
                                 Tool.DebugView("[TryToDeleteRegAfterUninstall][64] strPath Fail" + strPath);
                                 Tool.DebugView("[TryToDeleteRegAfterUninstall][64] ex Fail, " + ex.Message);
                             }
+                            keyParent.Close();
                         }
                     }
                 }
@@ -360,8 +364,8 @@ namespace RECentral4_Installer.TOOL
                 }
                 // Users.OpenSubKey returns null when that user's hive is not loaded. The next call
                 // then throws and false is returned.
-                RegistryKey currentUser = bIsGetSIDFromWmi ? Registry.Users.OpenSubKey(strSID, true) : Microsoft.Win32.Registry.CurrentUser;
-                currentUser.DeleteSubKeyTree(strPath);
+                using (RegistryKey currentUser = bIsGetSIDFromWmi ? Registry.Users.OpenSubKey(strSID, true) : Microsoft.Win32.Registry.CurrentUser)
+                    currentUser.DeleteSubKeyTree(strPath);
                 return true;
             }
             catch (Exception)
@@ -391,6 +395,7 @@ namespace RECentral4_Installer.TOOL
                         if (key != null)
                         {
                             String[] valueNames = key.GetValueNames();
+                            key.Close();
                             if (valueNames.Contains("C10AFFF3DDD8FF44BBDA939EB9793C3F"))
                             {
                                 key = null;
@@ -433,6 +438,7 @@ namespace RECentral4_Installer.TOOL
                                     if (key != null)
                                     {
                                         String[] valueNames = key.GetValueNames();
+                                        key.Close();
                                         if (valueNames.Contains("C10AFFF3DDD8FF44BBDA939EB9793C3F"))
                                         {
                                             key = null;
@@ -476,6 +482,7 @@ namespace RECentral4_Installer.TOOL
                                     if (key != null)
                                     {
                                         String[] valueNames = key.GetValueNames();
+                                        key.Close();
                                         if (valueNames.Contains("C10AFFF3DDD8FF44BBDA939EB9793C3F"))
                                         {
                                             key = null;
@@ -519,6 +526,7 @@ namespace RECentral4_Installer.TOOL
                         if (key != null)
                         {
                             String disPlayName = key.GetValue("DisplayName") as String;
+                            key.Close();
                             if (!string.IsNullOrEmpty(disPlayName) && disPlayName.Contains("DorteRo Assist Central"))
                             {
                                 key = null;

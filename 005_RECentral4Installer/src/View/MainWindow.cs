@@ -606,7 +606,7 @@ namespace RECentral4_Installer.View
                 INSTALL_LAB_FINISH1.Content = this.TryFindResource("LAB_FINISH") as string;
 
                 INSTALL_LAB_UNINSTALL_TYPE.Text = this.TryFindResource("LAB_UNINSTALL_TYPE") as string;
-                INSTALL_LAB_UNINSTALL_TYPE_ONLY_AP.Content = this.TryFindResource("LAB_REMOVE_ALL") as string;
+                INSTALL_LAB_UNINSTALL_TYPE_ONLY_AP.Content = this.TryFindResource("LAB_REMOVE_AP_ONLY") as string;
                 INSTALL_LAB_NEXT5.Content = this.TryFindResource("LAB_NEXT") as string;
                 INSTALL_LAB_CANCEL6.Content = this.TryFindResource("LAB_CANCEL") as string;
 
