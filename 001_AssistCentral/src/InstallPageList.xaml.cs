@@ -668,7 +668,8 @@ namespace AssistCentral
                                                         downloadTrd.IsBackground = true;
                                                         downloadTrd.Name = "Start Download Assist Central";     //最多10分鐘
                                                         downloadTrd.Start();
-                                                        // Waits in a nested message loop, so the window keeps responding while the download runs.
+                                                        // Waits in a nested message loop, so the window keeps
+                                                        // responding while the download runs.
                                                         System.Windows.Threading.DispatcherFrame frame = new System.Windows.Threading.DispatcherFrame();
                                                         ThreadPool.QueueUserWorkItem(o3 => { downloadTrd.Join(600 * 1000); frame.Continue = false; });
                                                         System.Windows.Threading.Dispatcher.PushFrame(frame);

@@ -112,9 +112,9 @@ namespace AssistCentral
                 {
                     ProcessStartInfo info = new ProcessStartInfo()
                     {
+                        UseShellExecute = false,
                         // Output is not redirected: nothing reads it, and a full pipe would block
                         // the program.
-                        UseShellExecute = false,
                         RedirectStandardOutput = false,
                         RedirectStandardError = false,
                         CreateNoWindow = true,
