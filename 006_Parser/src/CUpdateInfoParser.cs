@@ -554,16 +554,15 @@ namespace Parser
             }catch(Exception e)
             {
                 
-                Console.WriteLine(e.Message.ToString());
+                Console.WriteLine(e.Message);
             }
             return str;
         }
 
-        private List<UpdateInfo> ParseHTML(string html, string allString)
+        private List<UpdateInfo> ParseHTML(string html, string srcstring)
         {
             List<UpdateInfo> updateInfos = new List<UpdateInfo>();
             string str = html;
-            string srcstring = allString;
             try
             {
                 str = str.Replace("<p>", "");
@@ -578,7 +577,7 @@ namespace Parser
 
             }catch(Exception e)
             {
-                Console.WriteLine(e.Message.ToString());
+                Console.WriteLine(e.Message);
             }
             List<int> versionList = new List<int>();
             int index = 0;
@@ -625,7 +624,7 @@ namespace Parser
                 }
             }catch(Exception e)
             {
-                Console.WriteLine(e.Message.ToString());
+                Console.WriteLine(e.Message);
                 return updateInfos;
             }
             index = 0;
@@ -696,16 +695,16 @@ namespace Parser
                         Console.WriteLine(newVersion);
                         Console.WriteLine(strDescription);
                         Console.WriteLine(jsonData.url);
-                        UpdateInfo i = new UpdateInfo();
-                        i.IsBeta = IsBeta(srcstring);
-                        i.ReleaseNote = strDescription;
-                        i.Version = newVersion;
-                        i.DownloadName = jsonData.version;
-                        i.Link = jsonData.url;
-                        i.Type = jsonData.show_date;
-                        i.DownloadLinkGlobal = jsonData.download_global;
-                        i.DownloadLinkFtp = jsonData.download_ftp;
-                        i.Platform = jsonData.os;
+                        UpdateInfo updateInfo = new UpdateInfo();
+                        updateInfo.IsBeta = IsBeta(srcstring);
+                        updateInfo.ReleaseNote = strDescription;
+                        updateInfo.Version = newVersion;
+                        updateInfo.DownloadName = jsonData.version;
+                        updateInfo.Link = jsonData.url;
+                        updateInfo.Type = jsonData.show_date;
+                        updateInfo.DownloadLinkGlobal = jsonData.download_global;
+                        updateInfo.DownloadLinkFtp = jsonData.download_ftp;
+                        updateInfo.Platform = jsonData.os;
 
                         try
                         {
@@ -716,32 +715,32 @@ namespace Parser
                             {
                                 try
                                 {
-                                    i.ShowType = (UpdateShowType)value;
+                                    updateInfo.ShowType = (UpdateShowType)value;
                                 }
                                 catch
                                 {
-                                    i.ShowType = UpdateShowType.SHOW_AND_SELECT;
+                                    updateInfo.ShowType = UpdateShowType.SHOW_AND_SELECT;
                                 }
                             }
                             else
-                                i.ShowType = UpdateShowType.SHOW_AND_SELECT;
+                                updateInfo.ShowType = UpdateShowType.SHOW_AND_SELECT;
                         }
                         catch
                         {
-                            i.ShowType = UpdateShowType.SHOW_AND_SELECT;
+                            updateInfo.ShowType = UpdateShowType.SHOW_AND_SELECT;
                         }
                         // ShowDownload is a character test on the raw value, so "1", "2" and "12"
                         // all give true.
                         if (strButtonInfo.Contains("1") || strButtonInfo.Contains("2"))
-                            i.ShowDownload = true;
-                        else i.ShowDownload = false;
-                        updateInfos.Add(i);
+                            updateInfo.ShowDownload = true;
+                        else updateInfo.ShowDownload = false;
+                        updateInfos.Add(updateInfo);
                     }
                     
                 }
                 catch(Exception e)
                 {
-                    Console.WriteLine(e.Message.ToString());
+                    Console.WriteLine(e.Message);
                 }
             }
 
@@ -795,7 +794,6 @@ namespace Parser
             List<UpdateInfo> updateInfos = new List<UpdateInfo>();
 
             string url = "https://www.dortero.example/RECentral/recentral_product_downloads.php";
-            string Language = strCurLanguage;
             // This turns off the Expect: 100-continue handshake, so the POST body is sent at once.
             // The setting is process-wide on ServicePointManager.
             ServicePointManager.Expect100Continue = false;
@@ -807,7 +805,6 @@ namespace Parser
             // DORTERO_DOWNLOAD_URL, when set, points both hosts at another download server.
             url = Environment.GetEnvironmentVariable("DORTERO_DOWNLOAD_URL") ?? url;
 
-            string DeviceName = strDeviceName;
             try
             {
                 
@@ -819,13 +816,13 @@ namespace Parser
                     string str;
                     using (WebClient wc = new WebClient())
                     {
-                        NameValueCollection parameterResolver = new NameValueCollection();
-                        parameterResolver["country_get"] = LanguageConverter(Language);
-                        parameterResolver["Drivertab"] = GetDriverTab(type, Beta)[i];
-                        parameterResolver["ProductID"] = DeviceName;
-                        parameterResolver["ok"] = "送出表單";
+                        NameValueCollection parameters = new NameValueCollection();
+                        parameters["country_get"] = LanguageConverter(strCurLanguage);
+                        parameters["Drivertab"] = GetDriverTab(type, Beta)[i];
+                        parameters["ProductID"] = strDeviceName;
+                        parameters["ok"] = "送出表單";
 
-                        byte[] response = wc.UploadValues(url, "POST", parameterResolver);
+                        byte[] response = wc.UploadValues(url, "POST", parameters);
                         //获得返回值  
                         str = Encoding.UTF8.GetString(response);
 
@@ -851,7 +848,7 @@ namespace Parser
             {
                 // Any exception, network or parsing, ends the loop. Results already gathered from
                 // earlier tabs are still returned.
-                Console.WriteLine(e.Message.ToString());
+                Console.WriteLine(e.Message);
             }
 
             return updateInfos;
@@ -865,25 +862,24 @@ namespace Parser
             if (filePath.Contains("http") == false)
             {
                 int index = -1;
-                string srcstring = filePath;
-                String datapath = "";
+                string html = "";
                 try
                 {
-                    if (srcstring.Contains("_"))
+                    if (filePath.Contains("_"))
                     {
                         // The local data file is derived from the name, so "x_update.xml" reads
-                        // "x_test.html". A name without an underscore leaves datapath empty. The
+                        // "x_test.html". A name without an underscore leaves html empty. The
                         // Substring below then throws, and an empty list is returned.
-                        datapath = System.IO.File.ReadAllText(srcstring.Replace(".xml", ".html").Replace("_update","_test"));
+                        html = System.IO.File.ReadAllText(filePath.Replace(".xml", ".html").Replace("_update","_test"));
                     }
-                    index = datapath.IndexOf("{\"version\"");
-                    datapath = datapath.Substring(index, datapath.Length - index);
+                    index = html.IndexOf("{\"version\"");
+                    html = html.Substring(index, html.Length - index);
 
-                    updateInfos.AddRange(ParseHTML(datapath, srcstring));
+                    updateInfos.AddRange(ParseHTML(html, filePath));
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine(e.Message.ToString());
+                    Console.WriteLine(e.Message);
                 }
             }
             else
@@ -898,7 +894,6 @@ namespace Parser
                     filePath = filePath.Replace("http://www.dortero.example/RECentral/", "");
 
                 //ㄧ般資料下載
-                string srcstring = filePath;
                 string url = "https://www.dortero.example/RECentral/recentral_product_downloads.php";
                 ServicePointManager.Expect100Continue = false;
                 if (string.Equals(Language, "zh-CN", StringComparison.InvariantCultureIgnoreCase))
@@ -907,46 +902,46 @@ namespace Parser
                 }
                 url = Environment.GetEnvironmentVariable("DORTERO_DOWNLOAD_URL") ?? url;
 
-                string gsrcString = "";
+                string productId = "";
                 try
                 {
 
-                    if (srcstring.Contains("_"))
+                    if (filePath.Contains("_"))
                     {
                         // The product id is the text before the first underscore, so "name_DR_x"
                         // gives "name". "recentral" is then mapped to "RECentral 4".
-                        int ixUnderline = srcstring.IndexOf("_");
+                        int ixUnderline = filePath.IndexOf("_");
 
-                        gsrcString = srcstring.Substring(0, ixUnderline);
+                        productId = filePath.Substring(0, ixUnderline);
                     }
                     else
                     {
                         return updateInfos;
                     }
 
-                    if (gsrcString == "recentral")
+                    if (productId == "recentral")
                     {
-                        gsrcString = "RECentral 4";
+                        productId = "RECentral 4";
                     }
-                    if(string.IsNullOrWhiteSpace(gsrcString))
+                    if(string.IsNullOrWhiteSpace(productId))
                     {
                         return updateInfos;
                     }
                     // Tabs are chosen from the full file name, not the product id. This is how
                     // "_DR_", "FW" and "beta" in the name pick the Drivertab values.
-                    for (int i = 0; i < GetDriverTab(srcstring).Count; i++)
+                    for (int i = 0; i < GetDriverTab(filePath).Count; i++)
                     {
                         bool bresults = false;
                         string str;
                         using (WebClient wc = new WebClient())
                         {
-                            NameValueCollection parameterResolver = new NameValueCollection();
-                            parameterResolver["country_get"] = LanguageConverter(Language);
-                            parameterResolver["Drivertab"] = GetDriverTab(srcstring)[i];
-                            parameterResolver["ProductID"] = gsrcString;
-                            parameterResolver["ok"] = "送出表單";
+                            NameValueCollection parameters = new NameValueCollection();
+                            parameters["country_get"] = LanguageConverter(Language);
+                            parameters["Drivertab"] = GetDriverTab(filePath)[i];
+                            parameters["ProductID"] = productId;
+                            parameters["ok"] = "送出表單";
 
-                            byte[] response = wc.UploadValues(url, "POST", parameterResolver);
+                            byte[] response = wc.UploadValues(url, "POST", parameters);
                             //获得返回值  
                             str = Encoding.UTF8.GetString(response);
 
@@ -962,7 +957,7 @@ namespace Parser
 
                         if (bresults)
                         {
-                            updateInfos.AddRange(ParseHTML(str, srcstring));
+                            updateInfos.AddRange(ParseHTML(str, filePath));
                         }
 
 
@@ -970,7 +965,7 @@ namespace Parser
                 }
                 catch (Exception e)
                 {
-                    Console.WriteLine(e.Message.ToString());
+                    Console.WriteLine(e.Message);
                 }
             }
             return updateInfos;
