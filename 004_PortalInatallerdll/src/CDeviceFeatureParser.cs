@@ -368,14 +368,13 @@ namespace PortalInatallerdll
 
                     else if (eFeatureKey == DeviceFeature.COMPATIBILITY_TYPE)
                     {
-                        // 0 matches CompatibilityType.Unknown.
-                        objVal = Convert.ToInt32("0");
+                        objVal = (int)CompatibilityType.Unknown;
                     }
                     
                     else if (eFeatureKey == DeviceFeature.SUPPORT_VIDEO_FORMAT)
                     {
-                        // Same as 0x04: the video format mask defaults to bit 2 alone.
-                        objVal = Convert.ToUInt32("04", 16);
+                        // The video format mask defaults to bit 2 alone.
+                        objVal = 0x04u;
                     }
 
                     else if (eFeatureKey == DeviceFeature.STABLE_SCALER_DECODER)
@@ -397,22 +396,22 @@ namespace PortalInatallerdll
                     {
                         // USE_ORIGINAL_PROP is the only boolean-like feature whose default is
                         // true.
-                        objVal = Convert.ToBoolean(1);
+                        objVal = true;
                     }
 
                     else if (eFeatureKey == DeviceFeature.NO_ADD_IN_AUDIO_MIXER)
                     {
-                        objVal = Convert.ToBoolean(0);
+                        objVal = false;
                     }
 
                     else if (eFeatureKey == DeviceFeature.NOT_LIST_IN_AUDIO_MIXER)
                     {
-                        objVal = Convert.ToBoolean(0);
+                        objVal = false;
                     }
 
                     else if (eFeatureKey == DeviceFeature.RESET_AUDIO_MIXER || eFeatureKey == DeviceFeature.HIDE_HDMI_AUDIO)
                     {
-                        objVal = Convert.ToBoolean(0);
+                        objVal = false;
                     }
 
                     else if (eFeatureKey == DeviceFeature.FIX_AUDIO_PTS_JUMP)
@@ -429,22 +428,22 @@ namespace PortalInatallerdll
 
                     else if (eFeatureKey == DeviceFeature.NO_UPDATE)
                     {
-                        objVal = Convert.ToBoolean(0);
+                        objVal = false;
                     }
 
                     else if (eFeatureKey == DeviceFeature.HAS_COMPONENT_INPUT)
                     {
-                        objVal = Convert.ToBoolean(0);
+                        objVal = false;
                     }
 
                     else if (eFeatureKey == DeviceFeature.HW_TEPMERATURE)
                     {
-                        objVal = Convert.ToBoolean(0);
+                        objVal = false;
                     }
 
                     else if (eFeatureKey == DeviceFeature.AUTO_COLOR_RANGE_BY_DEVICE)
                     {
-                        objVal = Convert.ToBoolean(0);
+                        objVal = false;
                     }
 
                     else

@@ -75,8 +75,8 @@ namespace PortalInatallerdll
         public bool IsRECentral4SupportDevice(string PnPID)
         {
             string strNickName = FeatureParser.GetDeviceInfo<string>(PnPID, CDeviceFeatureParser.DeviceFeature.PRODUCT_NAME);
-            string strIsRECentralCategory = FeatureParser.GetDeviceInfo<string>(PnPID, CDeviceFeatureParser.DeviceFeature.DEVICE_NAME);
-            if (string.IsNullOrWhiteSpace(strNickName) || string.IsNullOrWhiteSpace(strIsRECentralCategory))
+            string strDeviceName = FeatureParser.GetDeviceInfo<string>(PnPID, CDeviceFeatureParser.DeviceFeature.DEVICE_NAME);
+            if (string.IsNullOrWhiteSpace(strNickName) || string.IsNullOrWhiteSpace(strDeviceName))
                 return false;
 
             return true;
@@ -181,7 +181,7 @@ namespace PortalInatallerdll
                 // Adds devices with no matching audio/video entry, unless one with the same GetID
                 // value is already listed.
                 if (IsRECentral4SupportDevice(RECDeviceList[i].PnPID) == true)
-                    if (RECDeviceList[i] != null && RECDeviceList[i] != null && list.Exists(x => x != null && GetID(x.PnPID).Equals(GetID(RECDeviceList[i].PnPID))) == false)
+                    if (RECDeviceList[i] != null && list.Exists(x => x != null && GetID(x.PnPID).Equals(GetID(RECDeviceList[i].PnPID))) == false)
                         list.Add(RECDeviceList[i]);
             }
 

@@ -22,8 +22,8 @@ namespace PortalInatallerdll
         {
             CUpdateInfoParser parser = new CUpdateInfoParser();
             List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.AP_CHECK, IsBeta, region, language);
-            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
-            AVerUpdateInfoEx info = new AVerUpdateInfoEx();
+            List<AVerUpdateInfoEx> listVersion = new List<AVerUpdateInfoEx>();
+            AVerUpdateInfoEx info;
             foreach (var item in lUpdateInfo)
             {
                 info = new AVerUpdateInfoEx();
@@ -53,18 +53,16 @@ namespace PortalInatallerdll
                     if (info.IsNotify)
                     {
                         Console.WriteLine(info.NewVersion);
-                        listflwarn.Add(info);
+                        listVersion.Add(info);
                     }
                 }
                 else
                 {
-                    listflwarn.Add(info);
+                    listVersion.Add(info);
                 }
             }
-            // Sort orders by plain string comparison of NewVersion, so the result is not numeric
-            // order, for example "1.10" sorts before "1.9".
-            Sort(listflwarn);
-            return listflwarn;
+            Sort(listVersion);
+            return listVersion;
         }
 
         /// <summary>
@@ -75,8 +73,8 @@ namespace PortalInatallerdll
         {
             CUpdateInfoParser parser = new CUpdateInfoParser();
             List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.AP_ONLY_CHECK, IsBeta, region, language);
-            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
-            AVerUpdateInfoEx info = new AVerUpdateInfoEx();
+            List<AVerUpdateInfoEx> listVersion = new List<AVerUpdateInfoEx>();
+            AVerUpdateInfoEx info;
             foreach (var item in lUpdateInfo)
             {
                 info = new AVerUpdateInfoEx();
@@ -100,16 +98,16 @@ namespace PortalInatallerdll
                     if (info.IsNotify)
                     {
                         Console.WriteLine(info.NewVersion);
-                        listflwarn.Add(info);
+                        listVersion.Add(info);
                     }
                 }
                 else
                 {
-                    listflwarn.Add(info);
+                    listVersion.Add(info);
                 }
             }
-            Sort(listflwarn);
-            return listflwarn;
+            Sort(listVersion);
+            return listVersion;
         }
 
         /// <summary>
@@ -120,8 +118,8 @@ namespace PortalInatallerdll
         {
             CUpdateInfoParser parser = new CUpdateInfoParser();
             List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.STREAM_ENGINE, IsBeta, region, language);
-            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
-            AVerUpdateInfoEx info = new AVerUpdateInfoEx();
+            List<AVerUpdateInfoEx> listVersion = new List<AVerUpdateInfoEx>();
+            AVerUpdateInfoEx info;
             foreach (var item in lUpdateInfo)
             {
                 info = new AVerUpdateInfoEx();
@@ -146,16 +144,16 @@ namespace PortalInatallerdll
                     if (info.IsNotify)
                     {
                         Console.WriteLine(info.NewVersion);
-                        listflwarn.Add(info);
+                        listVersion.Add(info);
                     }
                 }
                 else
                 {
-                    listflwarn.Add(info);
+                    listVersion.Add(info);
                 }
             }
-            Sort(listflwarn);
-            return listflwarn;
+            Sort(listVersion);
+            return listVersion;
         }
 
         /// <summary>
@@ -166,8 +164,8 @@ namespace PortalInatallerdll
         {
             CUpdateInfoParser parser = new CUpdateInfoParser();
             List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.GAMING_UTILITY, IsBeta, region, language);
-            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
-            AVerUpdateInfoEx info = new AVerUpdateInfoEx();
+            List<AVerUpdateInfoEx> listVersion = new List<AVerUpdateInfoEx>();
+            AVerUpdateInfoEx info;
             foreach (var item in lUpdateInfo)
             {
                 info = new AVerUpdateInfoEx();
@@ -192,16 +190,16 @@ namespace PortalInatallerdll
                     if (info.IsNotify)
                     {
                         Console.WriteLine(info.NewVersion);
-                        listflwarn.Add(info);
+                        listVersion.Add(info);
                     }
                 }
                 else
                 {
-                    listflwarn.Add(info);
+                    listVersion.Add(info);
                 }
             }
-            Sort(listflwarn);
-            return listflwarn;
+            Sort(listVersion);
+            return listVersion;
         }
 
 
@@ -288,7 +286,7 @@ namespace PortalInatallerdll
         {
             CUpdateInfoParser parser = new CUpdateInfoParser();
             List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.DR_CHECK, IsBeta, region, language);
-            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
+            List<AVerUpdateInfoEx> listVersion = new List<AVerUpdateInfoEx>();
             AVerUpdateInfoEx info;
             foreach (var item in lUpdateInfo)
             {
@@ -314,17 +312,17 @@ namespace PortalInatallerdll
                 {
                     if (info.IsNotify)
                     {
-                        listflwarn.Add(info);
+                        listVersion.Add(info);
                     }
                 }
                 else
                 {
-                    listflwarn.Add(info);
+                    listVersion.Add(info);
                 }
    
             }
-            Sort(listflwarn);
-            return listflwarn;
+            Sort(listVersion);
+            return listVersion;
         }
 
         /// <summary>
@@ -334,7 +332,7 @@ namespace PortalInatallerdll
         {
             CUpdateInfoParser parser = new CUpdateInfoParser();
             List<Parser.UpdateInfo> lUpdateInfo = parser.ParseUpdateInfos(deviceName, Parser.UpdateType.FW_CHECK, IsBeta, region, language);
-            List<AVerUpdateInfoEx> listflwarn = new List<AVerUpdateInfoEx>();
+            List<AVerUpdateInfoEx> listVersion = new List<AVerUpdateInfoEx>();
             AVerUpdateInfoEx info;
             foreach (var item in lUpdateInfo)
             {
@@ -359,17 +357,17 @@ namespace PortalInatallerdll
                 {
                     if (info.IsNotify)
                     {
-                        listflwarn.Add(info);
+                        listVersion.Add(info);
                     }
                 }
                 else
                 {
-                    listflwarn.Add(info);
+                    listVersion.Add(info);
                 }
            
             }
-            Sort(listflwarn);
-            return listflwarn;
+            Sort(listVersion);
+            return listVersion;
         }
 
         public List<string> GenerateDownloadlist()

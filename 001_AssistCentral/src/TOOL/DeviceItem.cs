@@ -101,7 +101,7 @@ namespace AssistCentral.TOOL
                     //設備Driver Version取得--
                     if (!string.IsNullOrWhiteSpace(this.strDeviceName) && strDeviceName.Equals("GC573"))
                     {
-                        oDeviceInfo = new PortalInatallerdll.DeviceInfo.GC573DeviceInfocs();
+                        oDeviceInfo = new PortalInatallerdll.DeviceInfo.GC573DeviceInfo();
                     }
                     else
                     {

@@ -141,7 +141,7 @@ namespace AssistCentral.VIEWMODEL
             // end of the constructor.
             if (!String.IsNullOrWhiteSpace(strDeviceName) && strDeviceName.Equals("GC573"))
             {
-                _DeviceInfoVer = new GC573DeviceInfocs();
+                _DeviceInfoVer = new GC573DeviceInfo();
             }
             else
             {
