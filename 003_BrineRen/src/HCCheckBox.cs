@@ -138,8 +138,8 @@ namespace BrineRen
         /// 就不显示提示框。只有ToolTipChecked与ToolTipUnChecked都赋有值时才允许显示
         /// 提示。
         /// </remarks>
-        public static readonly DependencyProperty ToolTipVServicEnableProperty =
-            DependencyProperty.Register("ToolTipVServicEnable", typeof(bool), typeof(HCCheckBox), new PropertyMetadata(false, null, CoerceToolTipEnable));
+        public static readonly DependencyProperty ToolTipServiceEnableProperty =
+            DependencyProperty.Register("ToolTipServiceEnable", typeof(bool), typeof(HCCheckBox), new PropertyMetadata(false, null, CoerceToolTipEnable));
 
         #endregion
 
@@ -151,7 +151,7 @@ namespace BrineRen
         public string ToolTipChecked
         {
             // Starts as an empty string. Every change re-runs the coercion of
-            // ToolTipVServicEnable.
+            // ToolTipServiceEnable.
             get { return (string)GetValue(ToolTipCheckedProperty); }
             set { SetValue(ToolTipCheckedProperty, value); }
         }
@@ -175,13 +175,13 @@ namespace BrineRen
         /// 就不显示提示框。只有ToolTipChecked与ToolTipUnChecked都赋有值时才允许显示
         /// 提示。
         /// </remarks>
-        public bool ToolTipVServicEnable
+        public bool ToolTipServiceEnable
         {
             // Any assigned value is replaced by the coerced result, so set ToolTipChecked and
             // ToolTipUnChecked instead of this flag. Until either text changes, the flag reads its
             // default false, which matches two empty texts.
-            get { return (bool)GetValue(ToolTipVServicEnableProperty); }
-            set { SetValue(ToolTipVServicEnableProperty, value); }
+            get { return (bool)GetValue(ToolTipServiceEnableProperty); }
+            set { SetValue(ToolTipServiceEnableProperty, value); }
         }
         /// <summary>
         /// 图像宽度
@@ -343,7 +343,7 @@ namespace BrineRen
         #region 提示文本变化处理
 
         /// <summary>
-        /// Runs when either tooltip text changes and re-coerces ToolTipVServicEnable so the flag
+        /// Runs when either tooltip text changes and re-coerces ToolTipServiceEnable so the flag
         /// follows the current pair of texts. Exceptions are written to debug output and swallowed,
         /// which leaves the flag at its previous value.
         /// </summary>
@@ -351,7 +351,7 @@ namespace BrineRen
         {
             try
             {
-                d.CoerceValue(ToolTipVServicEnableProperty);
+                d.CoerceValue(ToolTipServiceEnableProperty);
             }
             catch (Exception e1)
             {

@@ -44,8 +44,8 @@ namespace BrineRen
         #endregion
         public static readonly DependencyProperty MaxDropDownItemsProperty;
         public static readonly DependencyProperty EnableMaxDropDownItemsProperty;
-        public static readonly DependencyProperty IsWaringSettingProperty;
-        public static readonly DependencyProperty WaringColorProperty;
+        public static readonly DependencyProperty IsWarningSettingProperty;
+        public static readonly DependencyProperty WarningColorProperty;
         #endregion
         #region Dependency properties static constructor
         /// <summary>
@@ -92,10 +92,10 @@ namespace BrineRen
             // EnableMaxDropDownItems has no change callback. Switching it does not reset
             // MaxDropDownHeight; it is only checked when the height is recomputed.
             EnableMaxDropDownItemsProperty = DependencyProperty.Register("EnableMaxDropDownItems", typeof(bool), typeof(HCComboBox), new PropertyMetadata(true));
-            // IsWaringSetting and WaringColor get no change handling here. They default to false
+            // IsWarningSetting and WarningColor get no change handling here. They default to false
             // and a solid red brush.
-            IsWaringSettingProperty = DependencyProperty.Register("IsWaringSetting", typeof(bool), typeof(HCComboBox), new PropertyMetadata(false));
-            WaringColorProperty = DependencyProperty.Register("WaringColor", typeof(System.Windows.Media.Brush), typeof(HCComboBox), new UIPropertyMetadata(new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 0))));
+            IsWarningSettingProperty = DependencyProperty.Register("IsWarningSetting", typeof(bool), typeof(HCComboBox), new PropertyMetadata(false));
+            WarningColorProperty = DependencyProperty.Register("WarningColor", typeof(System.Windows.Media.Brush), typeof(HCComboBox), new UIPropertyMetadata(new SolidColorBrush(System.Windows.Media.Color.FromRgb(255, 0, 0))));
             // Makes WPF look up the default style keyed by HCComboBox instead of the one for
             // ComboBox.
             DefaultStyleKeyProperty.OverrideMetadata(typeof(HCComboBox), new FrameworkPropertyMetadata(typeof(HCComboBox)));
@@ -212,22 +212,22 @@ namespace BrineRen
             set { SetValue(EnableMaxDropDownItemsProperty, value); }
         }
 
-        public bool IsWaringSetting
+        public bool IsWarningSetting
 
         {   get
             {
-                return (bool)GetValue(IsWaringSettingProperty);
+                return (bool)GetValue(IsWarningSettingProperty);
             }
             set
             {
-                SetValue(IsWaringSettingProperty, value);
+                SetValue(IsWarningSettingProperty, value);
             } 
         }
 
-        public System.Windows.Media.Brush WaringColor
+        public System.Windows.Media.Brush WarningColor
         {
-            get { return (System.Windows.Media.Brush)GetValue(WaringColorProperty); }
-            set { SetValue(WaringColorProperty, value); }
+            get { return (System.Windows.Media.Brush)GetValue(WarningColorProperty); }
+            set { SetValue(WarningColorProperty, value); }
         }
         /// <summary>
         /// Runs when MaxDropDownItems changes and the cap is enabled. It recalculates the height

@@ -45,12 +45,7 @@ namespace BrineRen
         public Visibility HeaderVisibility
         {
             // Reads Visible unless the property has been set or styled to another value.
-            get
-            {
-                Visibility val = Visibility.Collapsed;
-                val = (Visibility)GetValue(HeaderVisibilityProperty);
-                return val;
-            }
+            get { return (Visibility)GetValue(HeaderVisibilityProperty); }
             set { SetValue(HeaderVisibilityProperty, value); }
         }
 

@@ -87,8 +87,7 @@ namespace BrineRen
         /// </summary>
         static HCTreeItem()
         {
-            FrameworkPropertyMetadata fwkProp = new FrameworkPropertyMetadata(typeof(HCTreeItem));
-            HCTreeItem.DefaultStyleKeyProperty.OverrideMetadata(typeof(HCTreeItem), fwkProp);
+            HCTreeItem.DefaultStyleKeyProperty.OverrideMetadata(typeof(HCTreeItem), new FrameworkPropertyMetadata(typeof(HCTreeItem)));
         }
 
         #endregion

@@ -149,7 +149,7 @@ namespace BrineRen
                     }
                     else
                     {
-                        // IsOpen is bound two-way to the box's IsChecked in SetContentMenu, so
+                        // IsOpen is bound two-way to the box's IsChecked in SetContextMenu, so
                         // closing the menu here also unchecks the box.
                         checkBox.ContextMenu.IsOpen = false;
 
@@ -164,10 +164,10 @@ namespace BrineRen
         {
             if (null != sender)
             {
-                ContextMenu contentMenu = sender as ContextMenu;
-                if (null != contentMenu)
+                ContextMenu contextMenu = sender as ContextMenu;
+                if (null != contextMenu)
                 {
-                    contentMenu.IsOpen = false;
+                    contextMenu.IsOpen = false;
 
                     // Reset so that the next Checked opens the menu rather than closing it.
                     m_IsCheck = false;
@@ -180,7 +180,7 @@ namespace BrineRen
         /// Each call adds the handlers again, so call it once per template. The box must be named
         /// "CheckBox" and the grid "Item".
         /// </summary>
-        public void SetContentMenu()
+        public void SetContextMenu()
         {
             System.Windows.Controls.CheckBox button = this.Template.FindName("CheckBox", this) as System.Windows.Controls.CheckBox;
             if (null != button)
