@@ -58,7 +58,7 @@ namespace DetectBalloon {
                 // start from the logon Run entry doesn't set)
                 System.IO.Directory.SetCurrentDirectory(SingletonBalloon.strCurrentLocation);
                 SingletonBalloon.UpdateLanguage();
-                MainWindow wnS2 = new MainWindow();
+                new MainWindow();
 
             }
             catch (System.Exception ex)

@@ -9,7 +9,7 @@ namespace DetectBalloon
 {
     /// <summary>
     /// Scans the bundled culture dictionaries and merges the one for the chosen culture into the
-    /// application resources. Signleton holds the shared instance.
+    /// application resources. Singleton holds the shared instance.
     /// </summary>
     public class LanguageSetting
     {
@@ -17,7 +17,7 @@ namespace DetectBalloon
         private string m_strCultureFolder = @"RESOURCE\CULTURES";
         private string _culturesFolder = "LANG";
         private static LanguageSetting m_langRes = new LanguageSetting();
-        public static LanguageSetting Signleton
+        public static LanguageSetting Singleton
         {
             get { return m_langRes; }
         }
@@ -86,10 +86,10 @@ namespace DetectBalloon
             if (_supportedCultures.Contains(culture))
             {
                 string resourcePath = String.Format(@"{0}\RESOURCE\{1}\{2}.xaml", Directory.GetCurrentDirectory(), _culturesFolder, culture.Name);
-                string localaxmlPath = @"\RESOURCE\" + _culturesFolder + "\\" + culture.Name + ".xaml";
+                string localXamlPath = @"\RESOURCE\" + _culturesFolder + "\\" + culture.Name + ".xaml";
                 // The dictionary is loaded from the compiled application resources, so the file
                 // must be built into the assembly at this relative path.
-                ResourceDictionary resourceDictionary = Application.LoadComponent(new Uri(localaxmlPath, UriKind.Relative)) as ResourceDictionary;
+                ResourceDictionary resourceDictionary = Application.LoadComponent(new Uri(localXamlPath, UriKind.Relative)) as ResourceDictionary;
                 // Source is reset to the bare file name so a later call for the same culture finds
                 // and removes this dictionary first. Later merged dictionaries win on duplicate
                 // keys.
@@ -106,7 +106,7 @@ namespace DetectBalloon
         /// <summary>
         /// Apply User Setting
         /// </summary>
-        public void setingCulture(CultureInfo culture)
+        public void settingCulture(CultureInfo culture)
         {
             ChangeCulture(culture);
         }

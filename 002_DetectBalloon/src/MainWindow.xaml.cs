@@ -143,14 +143,14 @@ namespace DetectBalloon
                     }
                     else
                     {                          
-                        var lst1 = lst.Select(x => x.PnPID);
-                        if (lst1 != null && lst1.Count() > 0)
+                        var newlst = lst.Select(x => x.PnPID);
+                        if (newlst != null && newlst.Count() > 0)
                         {
                             // Checks for IDs not present last time, for example one device
                             // replacing two.
-                            if (lst1.ToList().Except(pnpidList).Count() != 0)
+                            if (newlst.ToList().Except(pnpidList).Count() != 0)
                                 detect();
-                            pnpidList = lst1.ToList();
+                            pnpidList = newlst.ToList();
                         }
                     }
                 }
@@ -184,13 +184,13 @@ namespace DetectBalloon
 
                         SingletonBalloon.UpdateLanguage();
 
-                        SingletonBalloon.balloomVM.bDriverNeedUpdate = bIsDriverNew;
+                        SingletonBalloon.balloonVM.bDriverNeedUpdate = bIsDriverNew;
 
-                        SingletonBalloon.balloomVM.bFwNeedUpdate = bIsFwNew;
+                        SingletonBalloon.balloonVM.bFwNeedUpdate = bIsFwNew;
 
-                        SingletonBalloon.balloomVM.bSoftwareNeedUpdate = bIsApNew;
+                        SingletonBalloon.balloonVM.bSoftwareNeedUpdate = bIsApNew;
 
-                        SingletonBalloon.balloomVM.strDeviceName = strProductName;
+                        SingletonBalloon.balloonVM.strDeviceName = strProductName;
                         
                         // The balloon closes by itself after 20000 ms, that is 20 seconds.
                         this.TBI.ShowCustomBalloon(p, System.Windows.Controls.Primitives.PopupAnimation.Scroll, 20000);

@@ -53,7 +53,7 @@ namespace DetectBalloon
             try
             {
                 this.InitializeComponent();
-                this.DataContext = SingletonBalloon.balloomVM;
+                this.DataContext = SingletonBalloon.balloonVM;
                 // Lets closes started by TaskbarIcon itself set isClosing too.
                 TaskbarIcon.AddBalloonClosingHandler(this, this.OnBalloonClosing);
                 Timer2Close = new System.Timers.Timer();

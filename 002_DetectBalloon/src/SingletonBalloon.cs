@@ -10,7 +10,7 @@ namespace DetectBalloon
 {
     public static class SingletonBalloon
     {
-        public static BALLOON.BalloomViewModel balloomVM = new BALLOON.BalloomViewModel();
+        public static BALLOON.BalloonViewModel balloonVM = new BALLOON.BalloonViewModel();
         private static string m_strCurrentLocation = null;
         /// <summary>
         /// Folder of the entry executable, computed on first use. If the lookup fails the value
@@ -24,10 +24,10 @@ namespace DetectBalloon
                 {
                     try
                     {
-                        System.IO.FileInfo sApartmentFileInfo = new System.IO.FileInfo(Assembly.GetEntryAssembly().Location);
-                        if (sApartmentFileInfo != null && !string.IsNullOrWhiteSpace(sApartmentFileInfo.DirectoryName))
+                        System.IO.FileInfo sEntryFileInfo = new System.IO.FileInfo(Assembly.GetEntryAssembly().Location);
+                        if (sEntryFileInfo != null && !string.IsNullOrWhiteSpace(sEntryFileInfo.DirectoryName))
                         {
-                            m_strCurrentLocation = sApartmentFileInfo.DirectoryName;
+                            m_strCurrentLocation = sEntryFileInfo.DirectoryName;
                         }
                     }
                     catch
@@ -58,17 +58,17 @@ namespace DetectBalloon
 
                     // With no stored setting yet, the language comes from
                     // LanguageSetting instead of the registry.
-                    sLang = LanguageSetting.Signleton.getCulture().IetfLanguageTag;
+                    sLang = LanguageSetting.Singleton.getCulture().IetfLanguageTag;
                 }
                 else
                 {
                     sLang = key.GetValue("Language") as string;
                     if (!string.IsNullOrWhiteSpace(sLang))
                     {
-                        LanguageSetting.Signleton.setingCulture(new System.Globalization.CultureInfo(strCurrentLanguage));
+                        LanguageSetting.Singleton.settingCulture(new System.Globalization.CultureInfo(strCurrentLanguage));
                         // Applied after strCurrentLanguage so that the stored language ends up in
                         // effect.
-                        LanguageSetting.Signleton.setingCulture(new System.Globalization.CultureInfo(sLang));
+                        LanguageSetting.Singleton.settingCulture(new System.Globalization.CultureInfo(sLang));
                     }
                 }
 

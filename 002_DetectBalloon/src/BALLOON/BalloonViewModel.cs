@@ -12,7 +12,7 @@ namespace DetectBalloon.BALLOON
     /// View model behind the balloon. Setting device state fields also updates the title, icon and
     /// description derived from them.
     /// </summary>
-    public class BalloomViewModel:VIEWMODEL.ViewModel
+    public class BalloonViewModel:VIEWMODEL.ViewModel
     {
         private string m_strTitle = "Live Gamer Portable 2";
         private string m_strDescription = "有新版韌體可供下載";
@@ -156,9 +156,7 @@ namespace DetectBalloon.BALLOON
                     // text in place.
                     if (!bDeviceOn)
                     {
-                        string strRemoveInfo = "";
-                        strRemoveInfo = Application.Current.TryFindResource("LAB_DEV_REMOVED") as string;
-                        strDescription = strRemoveInfo;
+                        strDescription = Application.Current.TryFindResource("LAB_DEV_REMOVED") as string;
 
                     }
                 }
@@ -243,21 +241,17 @@ namespace DetectBalloon.BALLOON
                 OnPropertyChanged("eDeviceMode");
 
                 {
-                    string strSwitchDescription = "";
                     // Modes not listed leave the description unchanged.
                     switch (value)
                     {
                         case DeviceMode.PC_MODE:
-                            strSwitchDescription = Application.Current.TryFindResource("LAB_SWITCHTO_PC_MODE") as string;
-                            strDescription = strSwitchDescription;
+                            strDescription = Application.Current.TryFindResource("LAB_SWITCHTO_PC_MODE") as string;
                             break;
                         case DeviceMode.PC_FREE_MODE:
-                            strSwitchDescription = Application.Current.TryFindResource("LAB_SWITCHTO_PCFREE_MODE") as string;
-                            strDescription = strSwitchDescription;
+                            strDescription = Application.Current.TryFindResource("LAB_SWITCHTO_PCFREE_MODE") as string;
                             break;
                         case DeviceMode.CARD_READER_MODE:
-                            strSwitchDescription = Application.Current.TryFindResource("LAB_SWITCHTO_READER_MODE") as string;
-                            strDescription = strSwitchDescription;
+                            strDescription = Application.Current.TryFindResource("LAB_SWITCHTO_READER_MODE") as string;
                             break;
                         default:
                             break;
@@ -361,12 +355,9 @@ namespace DetectBalloon.BALLOON
                 OnPropertyChanged("bNewVersionDriver");
 
                 {
-                    string strSwitchDescription = "";
-
                     if (m_sDeviceInfo.bNewVersionDriver)
                     {
-                        strSwitchDescription = Application.Current.TryFindResource("LAB_UPDATE") as string;
-                        strDescription = strSwitchDescription;
+                        strDescription = Application.Current.TryFindResource("LAB_UPDATE") as string;
 
                         bIsUpdate = true;
                     }
@@ -391,12 +382,9 @@ namespace DetectBalloon.BALLOON
                 OnPropertyChanged("bNewVersionFW");
 
                 {
-                    string strSwitchDescription = "";
-
                     if (m_sDeviceInfo.bNewVersionFW)
                     {
-                        strSwitchDescription = Application.Current.TryFindResource("LAB_UPDATE_FIRMWARE") as string;
-                        strDescription = strSwitchDescription;
+                        strDescription = Application.Current.TryFindResource("LAB_UPDATE_FIRMWARE") as string;
 
                         bIsUpdate = true;
                     }
