@@ -91,7 +91,7 @@ namespace RECentral4_Installer
                 {
                     Singleton.nCurrentInstallNumber = 2;
                     Singleton.InstallViewModel.eUninstallModeState = VIEWMODEL.InstallModeState.UpdateUninstall;
-                    Singleton.View.OnUninstallCkick();
+                    Singleton.View.OnUninstallClick();
 
                     // This blocks until the dispatcher is shut down, so Engine.Quit below sees the
                     // final result.
@@ -219,9 +219,9 @@ namespace RECentral4_Installer
                 (m_bSilent || Singleton.bSilentInstall)
                 )
             {
-                // A silent install ignores the path held by the view and uses GetOrginalPath. The
+                // A silent install ignores the path held by the view and uses GetOriginalPath. The
                 // target folder is set again so Burn gets the new value.
-                Singleton.InstallViewModel.strInstallPath = TOOL.Tool.GetOrginalPath();
+                Singleton.InstallViewModel.strInstallPath = TOOL.Tool.GetOriginalPath();
                 Singleton.BootModel.SetTargetFolderPath(Singleton.InstallViewModel.strInstallPath);
 
                 Singleton.InstallViewModel.nCurrentPageNumber = (int)VIEWMODEL.PageNumber.Installing;
@@ -234,25 +234,25 @@ namespace RECentral4_Installer
                     // warning and cancels.
                     if (!TOOL.Tool.KillProcessesByName("AssistCentral.exe"))
                     {
-                        TOOL.Tool.InstallWarningMassage();
+                        TOOL.Tool.InstallWarningMessage();
                         TOOL.Tool.CancelInstaller(m_bSilent || Singleton.bSilentInstall);
                     }
 
                     if (!TOOL.Tool.KillProcessesByName("AssistCentral"))
                     {
-                        TOOL.Tool.InstallWarningMassage();
+                        TOOL.Tool.InstallWarningMessage();
                         TOOL.Tool.CancelInstaller(m_bSilent || Singleton.bSilentInstall);
                     }
 
                     if (!TOOL.Tool.KillProcessesByName("AssistCentralLauncher.exe"))
                     {
-                        TOOL.Tool.InstallWarningMassage();
+                        TOOL.Tool.InstallWarningMessage();
                         TOOL.Tool.CancelInstaller(m_bSilent || Singleton.bSilentInstall);
                     }
 
                     if (!TOOL.Tool.KillProcessesByName("AssistCentralLauncher"))
                     {
-                        TOOL.Tool.InstallWarningMassage();
+                        TOOL.Tool.InstallWarningMessage();
                         TOOL.Tool.CancelInstaller(m_bSilent || Singleton.bSilentInstall);
                     }
 
@@ -262,9 +262,9 @@ namespace RECentral4_Installer
                 }
                 else
                 {
-                    TOOL.Tool.DebugView("[Run][OnInstallCkick] +");
-                    Singleton.View.OnInstallCkick();
-                    TOOL.Tool.DebugView("[Run][OnInstallCkick] -");
+                    TOOL.Tool.DebugView("[Run][OnInstallClick] +");
+                    Singleton.View.OnInstallClick();
+                    TOOL.Tool.DebugView("[Run][OnInstallClick] -");
                 }
 
                 // This blocks while the install or update runs, until the dispatcher is shut down.
@@ -301,8 +301,7 @@ namespace RECentral4_Installer
 
             base.Engine.Log(LogLevel.Standard, "OnStartup");
 
-            LaunchAction eInstallAction = LaunchAction.Unknown;
-            eInstallAction = base.Command.Action;
+            LaunchAction eInstallAction = base.Command.Action;
 
             base.Engine.Log(LogLevel.Standard, "GetCommandAction => " + eInstallAction);
 

@@ -3,9 +3,6 @@ using System.Diagnostics;
 
 namespace RECentral4_Installer
 {
-    using System.ComponentModel;
-    using System.Diagnostics;
-
     /// <summary>
     /// This is the base for bindable view models. Subclasses call OnPropertyChanged with the exact
     /// property name.

@@ -44,7 +44,7 @@ namespace RECentral4_Installer.TOOL
                 if (Singleton.eState == InstallerState.Update)
                     Singleton.View.UpdateMode();
                 else if (Singleton.eState == InstallerState.Install)
-                    Singleton.View.OnInstallCkick();
+                    Singleton.View.OnInstallClick();
             }, "UpdateAndInstall");
         }
 

@@ -123,7 +123,7 @@ namespace RECentral4_Installer.TOOL
             Tool.DebugView("[CultureDebug][ChangeCulture]-");
         }
 
-        public void setingCulture(CultureInfo culture)
+        public void settingCulture(CultureInfo culture)
         {
         }
 

@@ -150,7 +150,7 @@ namespace RECentral4_Installer.TOOL
         }
 
         /// <summary>The folder of the existing install, else the default folder.</summary>
-        public static string GetOrginalPath()
+        public static string GetOriginalPath()
         {
             try
             {
@@ -279,19 +279,19 @@ namespace RECentral4_Installer.TOOL
                 ShowMessage("LAB_INSTALL_TITLE", "LAB_MSG_NEWER_INSTALLED", MessageWindow.ButtonNum.ONE, "LAB_OK", null);
         }
 
-        public static void InstallWarningMassage()
+        public static void InstallWarningMessage()
         {
             if (!Singleton.bSilentInstall)
                 ShowMessage("LAB_INSTALL_TITLE", "LAB_MSG_CLOSE_PROGRAM", MessageWindow.ButtonNum.ONE, "LAB_OK", null);
         }
 
-        public static void UninstallWarningMassage()
+        public static void UninstallWarningMessage()
         {
             if (!Singleton.bSilentInstall)
                 ShowMessage("LAB_INSTALL_TITLE", "LAB_MSG_CLOSE_PROGRAM_UNINSTALL", MessageWindow.ButtonNum.ONE, "LAB_OK", null);
         }
 
-        public static void WaringMessage(string strTitle, string strMessage, Window owner)
+        public static void WarningMessage(string strTitle, string strMessage, Window owner)
         {
             MessageWindow messageWindow = new MessageWindow(MessageWindow.MessageType.WARNING);
             messageWindow.SetBtn(MessageWindow.ButtonNum.ONE, Text("LAB_OK"), null);

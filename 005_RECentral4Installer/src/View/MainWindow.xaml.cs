@@ -26,7 +26,7 @@ namespace RECentral4_Installer.View
         public MainWindow(InstallViewModel viewModel)
         {
             InitializeComponent();
-            var culturesHelper = new CulturesHelper(this);
+            new CulturesHelper(this);
             LoadNewLanguage();
             LoadLicense();
             vm = viewModel;
@@ -52,7 +52,7 @@ namespace RECentral4_Installer.View
             vm.vGC510Visibility = Visibility.Hidden;
         }
 
-        public void OnInstallCkick()
+        public void OnInstallClick()
         {
 
 
@@ -60,7 +60,7 @@ namespace RECentral4_Installer.View
 
             {
 
-                Tool.DebugView("OnInstallCkick click, it start to install.");
+                Tool.DebugView("OnInstallClick click, it start to install.");
 
                 Tool.DebugView("Is not Pc or setting CState fail");
 
@@ -90,7 +90,7 @@ namespace RECentral4_Installer.View
             {
                 Tool.SettingValue("SOFTWARE\\DorteRo\\AssistCentralInstall", "CheckIsInstallNow", "false");
                 Tool.DebugView("CheckIsInstallNow = false");
-                Tool.DebugView("[OnInstallCkick][ERROR] = " + ex.Message);
+                Tool.DebugView("[OnInstallClick][ERROR] = " + ex.Message);
 
             }
 
@@ -102,7 +102,7 @@ namespace RECentral4_Installer.View
         /// Custom uninstall runs the uninstall string of each driver selected in the list; the
         /// add/remove mode takes no action here.
         /// </summary>
-        public void UnistallDriver()
+        public void UninstallDriver()
         {
             if (vm.eUninstallModeState == InstallModeState.CustomUninstall)
             {
@@ -114,7 +114,7 @@ namespace RECentral4_Installer.View
                     }
                     catch (Exception ex)
                     {
-                        Tool.DebugView("[UnistallDriver] " + ex.Message);
+                        Tool.DebugView("[UninstallDriver] " + ex.Message);
                     }
                 }
             }
@@ -130,11 +130,11 @@ namespace RECentral4_Installer.View
 
         }
 
-        public void OnUninstallCkick()
+        public void OnUninstallClick()
         {
             try
             {
-                Tool.DebugView("OnUninstallCkick, start uninstall.");
+                Tool.DebugView("OnUninstallClick, start uninstall.");
 
                 var assembly = System.Reflection.Assembly.GetExecutingAssembly();
                 var fileInfo = new FileInfo(assembly.Location);
@@ -156,7 +156,7 @@ namespace RECentral4_Installer.View
                 // is cancelled after a warning.
                 if (Tool.KillProcessesByName("DorteRoHid") == false)
                 {
-                    Tool.UninstallWarningMassage();
+                    Tool.UninstallWarningMessage();
                     Tool.CancelInstaller(Singleton.bSilentInstall);
                 }
             }
@@ -164,7 +164,7 @@ namespace RECentral4_Installer.View
             {
             }
 
-            // As in OnInstallCkick, the completion watcher starts before the uninstall command
+            // As in OnInstallClick, the completion watcher starts before the uninstall command
             // runs.
             CommandThread.tCheckCompleteThread(this, Singleton.nCurrentInstallNumber);
             CommandThread.tCommandThread(vm.UninstallCommand, this);
@@ -224,7 +224,7 @@ namespace RECentral4_Installer.View
         public void UpdateMode()
         {
             // Detection is run again and waited on before installing, so UpdateEnabled_Major
-            // reflects the fresh detect result when OnInstallCkick reads it.
+            // reflects the fresh detect result when OnInstallClick reads it.
             vm.bIsReDetectUpdate = true;
             // The finished flag is cleared before Detect starts; clearing it afterwards could
             // erase a completion that had already been signalled and leave the wait thread
@@ -232,7 +232,7 @@ namespace RECentral4_Installer.View
             Singleton.bIsDetectFinished = false;
             Singleton.Model.Engine.Detect();
             CommandThread.tWaitDetectFinishedThread();
-            OnInstallCkick();
+            OnInstallClick();
         }
 
         void OnNextClick(object sender, RoutedEventArgs e)
@@ -241,9 +241,7 @@ namespace RECentral4_Installer.View
             {
 
                 case (int)PageNumber.Welcome:
-                    // Page 1 is the page after Welcome; the back handler maps ReviewTerm to
-                    // Welcome.
-                    vm.nCurrentPageNumber = 1;
+                    vm.nCurrentPageNumber = (int)PageNumber.ReviewTerm;
                     break;
 
                 case (int)PageNumber.ReviewTerm:
@@ -257,7 +255,7 @@ namespace RECentral4_Installer.View
                         vm.bIsDriverCheck = true;
                         // The target folder comes from the existing installation, not from the
                         // default set in the constructor, so an update never moves the software.
-                        vm.strInstallPath = Tool.GetOrginalPath();
+                        vm.strInstallPath = Tool.GetOriginalPath();
                         Singleton.BootModel.SetTargetFolderPath(vm.strInstallPath);
                         // Settings are only copied when an installed version was found; the
                         // temporary registry key is deleted first so the copy starts from an empty
@@ -278,7 +276,7 @@ namespace RECentral4_Installer.View
                         // it cannot be killed the user is warned and the installer is cancelled.
                         if (Tool.KillProcessesByName("DorteRoHid") == false)
                         {
-                            Tool.InstallWarningMassage();
+                            Tool.InstallWarningMessage();
                             Tool.CancelInstaller(Singleton.bSilentInstall);
                         }
                         // The state is set before the install thread starts because that thread
@@ -330,12 +328,12 @@ namespace RECentral4_Installer.View
                         // they survive an application-only uninstall.
                         if (vm.bUnInstallAPOnlyWithoutSetting)
                             RegistryTool.CopyAllSetting(true, 0);
-                        OnUninstallCkick();
+                        OnUninstallClick();
                     }
                     else if (vm.eUninstallModeState == InstallModeState.CompleteUninstall)
                     {
                         vm.nCurrentPageNumber = (int)PageNumber.UninstallInstalling;
-                        OnUninstallCkick();
+                        OnUninstallClick();
                     }
                     else if (vm.eUninstallModeState == InstallModeState.CustomUninstall)
                     {
@@ -345,8 +343,8 @@ namespace RECentral4_Installer.View
 
                 case (int)PageNumber.UninstallItems:
                     vm.nCurrentPageNumber = (int)PageNumber.UninstallInstalling;
-                    UnistallDriver();
-                    OnUninstallCkick();
+                    UninstallDriver();
+                    OnUninstallClick();
                     break;
 
                 // These pages have no Next action; pressing Next on them does nothing.
@@ -438,7 +436,7 @@ namespace RECentral4_Installer.View
                     {
                         var title = this.TryFindResource("LAB_INSTALL_TYPE_COMPLETE") as string;
                         var message = this.TryFindResource("LAB_MSG_PATH_FAIL") as string;
-                        Tool.WaringMessage(title, message, Singleton.View);
+                        Tool.WarningMessage(title, message, Singleton.View);
                     }
 
                 }
@@ -483,7 +481,7 @@ namespace RECentral4_Installer.View
             this.DriverListView.SelectAll();
         }
 
-        void WindowDraging(object sender, MouseButtonEventArgs e)
+        void WindowDragging(object sender, MouseButtonEventArgs e)
         {
             DragMove();
         }
@@ -577,7 +575,7 @@ namespace RECentral4_Installer.View
 
                 INSTALL_LAB_TYPE.Text = this.TryFindResource("LAB_INSTALL_TYPE") as string;
                 INSTALL_LAB_TYPE_COMPLETE.Content = this.TryFindResource("LAB_INSTALL_TYPE_COMPLETE") as string;
-                INSTLALL_LAB_MSG_TYPE_COMPLETE.Text = this.TryFindResource("LAB_MSG_TYPE_COMPLETE") as string;
+                INSTALL_LAB_MSG_TYPE_COMPLETE.Text = this.TryFindResource("LAB_MSG_TYPE_COMPLETE") as string;
                 INSTALL_LAB_BROWSE.Content = this.TryFindResource("LAB_BROWSER") as string;
                 INSTALL_LAB_SPACE_REQUIRED.Text = this.TryFindResource("LAB_SPACE_REQUIRED") as string;
                 INSTALL_LAB_SPACE_AVAILABLE.Text = this.TryFindResource("LAB_SPACE_AVAILABLE") as string;
@@ -588,7 +586,7 @@ namespace RECentral4_Installer.View
 
                 INSTALL_LAB_DESTINATION.Text = this.TryFindResource("LAB_DESTINATION") as string;
                 INSTALL_LAB_BROWSE2.Content = this.TryFindResource("LAB_BROWSER") as string;
-                INSTALL_LAB_SPACE_REQURED2.Text = this.TryFindResource("LAB_SPACE_REQUIRED") as string;
+                INSTALL_LAB_SPACE_REQUIRED2.Text = this.TryFindResource("LAB_SPACE_REQUIRED") as string;
                 INSTALL_LAB_SPACE_AVAILABLE2.Text = this.TryFindResource("LAB_SPACE_AVAILABLE") as string;
                 INSTALL_LAB_DIR.Text = this.TryFindResource("LAB_DESTINATION") as string;
 
