@@ -128,10 +128,10 @@ namespace AssistCentral
                 if (Singleton.eTestOs != OS_ENUM.Init)
                     Singleton.oOsInfo = oTestOsInfo;
                 Singleton.oGAControll.GoogleAnalyzeHeaderInit();
-                MainWindow MainWindowName = new MainWindow();
-                Application.Current.MainWindow = MainWindowName;
+                MainWindow mainWindow = new MainWindow();
+                Application.Current.MainWindow = mainWindow;
                 Tool.SetComputerOpenApp(false);
-                MainWindowName.ShowDialog();
+                mainWindow.ShowDialog();
             }
             catch { }
         }
@@ -294,10 +294,6 @@ namespace AssistCentral
                         if (dVersion >= 63000)
                         {
                             if (!string.IsNullOrEmpty(strProductName) && strProductName.Contains("10"))
-                            {
-                                dVersion = 100000;
-                            }
-                            else if ((objCurrentMajorVersionNumer != null) && strCurrentMajorVersionNumer.Equals("10"))
                             {
                                 dVersion = 100000;
                             }

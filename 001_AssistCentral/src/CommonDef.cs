@@ -26,14 +26,13 @@ namespace AssistCentral
         public string strIsNeedRestart;
     }
     /// <summary>
-    /// nPackageVersion is a string despite its prefix. SupportDeviceList is null in a default value
-    /// until it is assigned.
+    /// SupportDeviceList is null in a default value until it is assigned.
     /// </summary>
     public struct CombineItemInfo
     {
         public CombineItemInerface.ICombineItemInfo Info;
         public int nPackageType;
-        public string nPackageVersion;
+        public string strPackageVersion;
         public List<string> SupportDeviceList;
     }
     public struct InstalledApplicationInfo

@@ -487,7 +487,7 @@ namespace AssistCentral
         /// <summary>
         /// Setting project Culture
         /// </summary>
-        public static void setingCulture(CultureInfo culture)
+        public static void settingCulture(CultureInfo culture)
         {
             // This only swaps the resources. It does not update
             // Properties.Settings.Default.DefaultCulture.

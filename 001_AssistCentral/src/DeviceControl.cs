@@ -18,7 +18,7 @@ namespace AssistCentral
         /// <summary>
         /// 整合Device & Item資訊
         /// </summary>
-        public List<VIEWMODEL.DeviceItemViewModel> UpdateCurrentDevcieList(string strLanguage)
+        public List<VIEWMODEL.DeviceItemViewModel> UpdateCurrentDeviceList(string strLanguage)
         {
             List<VIEWMODEL.DeviceItemViewModel> updatedList = new List<VIEWMODEL.DeviceItemViewModel>();
             try
@@ -84,11 +84,10 @@ namespace AssistCentral
                             updatedList.Add(info);
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
                         // A failure on one device skips only that device, and the loop continues
                         // with the rest.
-                        var stre = ex.Message;
                     }
                 }
             }
@@ -114,12 +113,12 @@ namespace AssistCentral
                 foreach (VIEWMODEL.DeviceItemViewModel info in inputList)
                 {
                     // Runs before item lookup so the device's original name is set when
-                    // GetDownloadItemVm2 uses it.
-                    info.getOrginalName();
+                    // GetDownloadItemVm uses it.
+                    info.getOriginalName();
 
-                    List<VIEWMODEL.VersionItemViewModel> List = GetDownloadItemVm2(info);
+                    List<VIEWMODEL.VersionItemViewModel> itemList = GetDownloadItemVm(info);
                     // 驅動加入DeviceTaskList
-                    foreach (var item in List.Where(x => (x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 10 && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() <= 19 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4)))
+                    foreach (var item in itemList.Where(x => (x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 10 && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() <= 19 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4)))
                     {
                         if (item != null)
                         {
@@ -174,11 +173,11 @@ namespace AssistCentral
                             TaskVm.strProductName = info.strProductName;
                             // Example: device "GC573" gives "GC573 Driver".
                             TaskVm.strSoftwareName = TaskVm.strDeviceName + " Driver";
-                            info.DeviceTastList.Add(TaskVm);
+                            info.DeviceTaskList.Add(TaskVm);
                         }
                     }
                     // 韌體加入DeviceTaskList
-                    foreach (var item in List.Where(x => x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 20 && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() <= 29 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4))
+                    foreach (var item in itemList.Where(x => x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 20 && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() <= 29 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4))
                     {
                         if (item != null)
                         {
@@ -221,11 +220,11 @@ namespace AssistCentral
                             // Example: version "1.0.3" gives "Firmware 1.0.3".
                             TaskVm.strSoftwareName = "Firmware " + item.strVersion;
                             TaskVm.oReturnDetialInfo = item.oReturnDetialInfo;
-                            info.DeviceTastList.Add(TaskVm);
+                            info.DeviceTaskList.Add(TaskVm);
                         }
                     }
                     // 軟件加入DeviceTaskList
-                    foreach (var item in List.Where(x => x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 30 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4))
+                    foreach (var item in itemList.Where(x => x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 30 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4))
                     {
                         if (item == null)
                         {
@@ -328,10 +327,10 @@ namespace AssistCentral
                         TaskVm.strDeviceName = info.strDeviceName;
                         TaskVm.strSoftwareName = item.strDownloadName;
                         TaskVm.oReturnDetialInfo = item.oReturnDetialInfo;
-                        info.DeviceTastList.Add(TaskVm);
+                        info.DeviceTaskList.Add(TaskVm);
                     }
                     // auido加入DeviceTaskList
-                    foreach (var item in List.Where(x => x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() == 4))
+                    foreach (var item in itemList.Where(x => x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() == 4))
                     {
                         if (item == null)
                         {
@@ -401,7 +400,7 @@ namespace AssistCentral
                         TaskVm.strProductName = info.strProductName;
                         TaskVm.strSoftwareName = item.strDownloadName;
                         TaskVm.oReturnDetialInfo = item.oReturnDetialInfo;
-                        info.DeviceTastList.Add(TaskVm);
+                        info.DeviceTaskList.Add(TaskVm);
                     }
                 }
             }
@@ -504,7 +503,7 @@ namespace AssistCentral
         /// Fetches all server items for the device and keeps at most one per category decade or
         /// name, preferring newer versions.
         /// </summary>
-        private List<VIEWMODEL.VersionItemViewModel> GetDownloadItemVm2(VIEWMODEL.DeviceItemViewModel deviceVm)
+        private List<VIEWMODEL.VersionItemViewModel> GetDownloadItemVm(VIEWMODEL.DeviceItemViewModel deviceVm)
         {
             List<VIEWMODEL.VersionItemViewModel> device_list = new List<VIEWMODEL.VersionItemViewModel>();
             try
@@ -542,7 +541,7 @@ namespace AssistCentral
                             versionItem.strProgramDescription = iteminfo.p_model;
                             versionItem.strName = iteminfo.version;
                             versionItem.strVersion = iteminfo.version;
-                            versionItem.strSystempInstallName = iteminfo.system_install_name;
+                            versionItem.strSystemInstallName = iteminfo.system_install_name;
                             // Any show_beta value other than "2", including null, marks the item
                             // as beta.
                             versionItem.bIsBeta = iteminfo.show_beta != "2";
@@ -570,7 +569,7 @@ namespace AssistCentral
                             // Show-download flag 13 means the item is offered but not preselected.
                             versionItem.bIsInitToSelected = !iteminfo.ShowDownloadList.Contains(13);
 
-                            // The name match ignores case, but the query at line 487 compares
+                            // The name match ignores case, but the query below compares
                             // names case-sensitively. An item whose name differs only in case can
                             // therefore reach the query and find no match.
                             bool boIsSameName = device_list.Exists(x => x.strOriginalName.Equals(versionItem.strOriginalName, StringComparison.InvariantCultureIgnoreCase));
@@ -635,9 +634,8 @@ namespace AssistCentral
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string temp = ex.Message;
             }
 
 
@@ -704,9 +702,8 @@ namespace AssistCentral
                 x.os.ToLower().Contains(strCurrentWindowsVersion.ToLower()) &&
                 (string.IsNullOrWhiteSpace(strCurrentBits) || x.os.ToLower().Contains(strCurrentBits.ToLower())));
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                string temp = ex.Message;
             }
             
             return boOutput;
@@ -760,7 +757,7 @@ namespace AssistCentral
                 VIEWMODEL.TaskItemViewModel[] softwareList = new VIEWMODEL.TaskItemViewModel[] { };
                 foreach (VIEWMODEL.DeviceItemViewModel device in inputList)
                 {
-                    if (device == null || !device.bIsSelected || device.DeviceTastList == null || device.DeviceTastList.Count <= 0)
+                    if (device == null || !device.bIsSelected || device.DeviceTaskList == null || device.DeviceTaskList.Count <= 0)
                     {
                         continue;
                     }
@@ -768,7 +765,7 @@ namespace AssistCentral
                     {
                         // Only selected devices contribute, but the renamed task objects are the
                         // ones held in those devices' lists.
-                        softwareList = softwareList.Concat(device.DeviceTastList.Where(x => x.eInstallType == VIEWMODEL.InstallType.SOFTWARE || x.eInstallType == VIEWMODEL.InstallType.STREAM_ENGINE).ToArray()).ToArray();
+                        softwareList = softwareList.Concat(device.DeviceTaskList.Where(x => x.eInstallType == VIEWMODEL.InstallType.SOFTWARE || x.eInstallType == VIEWMODEL.InstallType.STREAM_ENGINE).ToArray()).ToArray();
 
                     }
                     catch
@@ -817,16 +814,16 @@ namespace AssistCentral
                                     // Picks the task whose version string equals the parsed
                                     // maximum. A version written with leading zeros does not
                                     // match, and that category then adds nothing.
-                                    var versionList = temp3.FirstOrDefault(x => x.oReturnDetialInfo.SmallCategoryList.Contains(i) && x.oReturnDetialInfo.version.Equals(maxVersion.ToString()));
-                                    if (versionList != null)
+                                    var newestTask = temp3.FirstOrDefault(x => x.oReturnDetialInfo.SmallCategoryList.Contains(i) && x.oReturnDetialInfo.version.Equals(maxVersion.ToString()));
+                                    if (newestTask != null)
                                     {
                                         string strVersion = "";
-                                        if (versionList.oReturnDetialInfo.version != null)
+                                        if (newestTask.oReturnDetialInfo.version != null)
                                         {
-                                            strVersion = versionList.oReturnDetialInfo.version;
+                                            strVersion = newestTask.oReturnDetialInfo.version;
                                         }
 
-                                        string strSubtitle = GetProductName(versionList.oReturnDetialInfo.SmallCategoryList);
+                                        string strSubtitle = GetProductName(newestTask.oReturnDetialInfo.SmallCategoryList);
                                         
                                         string strTemp = strVersion.Split(new string[] { "." }, StringSplitOptions.None)[0];
                                         string strName = strSubtitle + (string.IsNullOrWhiteSpace(strTemp) || strTemp == "1" ? "" : " v" + strTemp); 
@@ -876,13 +873,13 @@ namespace AssistCentral
 
             foreach (VIEWMODEL.DeviceItemViewModel device in inputList)
             {
-                if (device == null || !device.bIsSelected || device.DeviceTastList == null || device.DeviceTastList.Count <= 0)
+                if (device == null || !device.bIsSelected || device.DeviceTaskList == null || device.DeviceTaskList.Count <= 0)
                 {
                     continue;
                 }
                 try
                 {
-                    softwareList = softwareList.Concat(device.DeviceTastList.Where(x => x.eInstallType == VIEWMODEL.InstallType.SOFTWARE || x.eInstallType == VIEWMODEL.InstallType.STREAM_ENGINE).ToArray()).ToArray();
+                    softwareList = softwareList.Concat(device.DeviceTaskList.Where(x => x.eInstallType == VIEWMODEL.InstallType.SOFTWARE || x.eInstallType == VIEWMODEL.InstallType.STREAM_ENGINE).ToArray()).ToArray();
                     
                 }
                 catch
@@ -964,7 +961,7 @@ namespace AssistCentral
                             {
                                 foreach (VIEWMODEL.DeviceItemViewModel item in inputList)
                                 {
-                                    if (item == null || item.DeviceTastList == null || item.DeviceTastList.Count <= 0)
+                                    if (item == null || item.DeviceTaskList == null || item.DeviceTaskList.Count <= 0)
                                     {
                                         continue;
                                     }
@@ -972,19 +969,19 @@ namespace AssistCentral
                                     try
                                     {
 
-                                        for (int i = 0; i < item.DeviceTastList.Count; i++)
+                                        for (int i = 0; i < item.DeviceTaskList.Count; i++)
                                         {
-                                            bool boSameName = item.DeviceTastList[i].oSameItemDifferenceVersion.strDownloadName.Equals(temp.oSameItemDifferenceVersion.strDownloadName);
-                                            int nTempCategory = item.DeviceTastList[i].oSameItemDifferenceVersion.oReturnDetialInfo.SmallCategoryList.FirstOrDefault();
+                                            bool boSameName = item.DeviceTaskList[i].oSameItemDifferenceVersion.strDownloadName.Equals(temp.oSameItemDifferenceVersion.strDownloadName);
+                                            int nTempCategory = item.DeviceTaskList[i].oSameItemDifferenceVersion.oReturnDetialInfo.SmallCategoryList.FirstOrDefault();
                                             int tempCategory2 = temp.oSameItemDifferenceVersion.oReturnDetialInfo.SmallCategoryList.FirstOrDefault();
                                             bool boSameCategory = ((nTempCategory - (nTempCategory % 10)) == (tempCategory2 - (tempCategory2 % 10)));
                                             // Removes every other task with the same download name
                                             // or same category decade, whatever its type, from all
                                             // devices. The kept instance stays. Decrementing i
                                             // rechecks the index that shifted down.
-                                            if ((boSameName || boSameCategory) && item.DeviceTastList[i] != temp)
+                                            if ((boSameName || boSameCategory) && item.DeviceTaskList[i] != temp)
                                             {
-                                                item.DeviceTastList.Remove(item.DeviceTastList[i]);
+                                                item.DeviceTaskList.Remove(item.DeviceTaskList[i]);
                                                 i--;
                                             }
                                         }
@@ -1005,21 +1002,21 @@ namespace AssistCentral
                             {
                                 foreach (VIEWMODEL.DeviceItemViewModel item in inputList)
                                 {
-                                    if (item == null || item.DeviceTastList == null || item.DeviceTastList.Count <= 0)
+                                    if (item == null || item.DeviceTaskList == null || item.DeviceTaskList.Count <= 0)
                                     {
                                         continue;
                                     }
                                     try
                                     {
 
-                                        for (int i = 0; i < item.DeviceTastList.Count; i++)
+                                        for (int i = 0; i < item.DeviceTaskList.Count; i++)
                                         {
-                                            string strTemp = item.DeviceTastList[i].strRecommendedOperatingSystem.ToLower().Replace(" ", "");
+                                            string strTemp = item.DeviceTaskList[i].strRecommendedOperatingSystem.ToLower().Replace(" ", "");
                                             // "win8" also matches "win8.1" names, so both Windows
                                             // 8 forms are covered by one test.
                                             if (!((strTemp.Contains("win7") && boIsWin7) || (strTemp.Contains("win8") && boIsWin81) || (strTemp.Contains("win10") && boIsWin10) || (strTemp.Contains("win11") && boIsWin11)))
                                             {
-                                                item.DeviceTastList.Remove(item.DeviceTastList[i]);
+                                                item.DeviceTaskList.Remove(item.DeviceTaskList[i]);
                                                 i--;
                                             }
                                         }

@@ -57,7 +57,7 @@ namespace AssistCentral
             {
                 try
                 {
-				var arrayNetworkChecking = NetworkChecking();
+				NetworkChecking();
                 System.Threading.Thread.Sleep(500);
                 Singleton.vmDownload.ProgressValue = 0;
                 Singleton.vmDownload.eCurrentDownloadState = eDownloadState.DOWNLOADING;
@@ -91,7 +91,7 @@ namespace AssistCentral
                                     t.thDownload = new System.Threading.Thread(t.downloadWork) { IsBackground = true, Name = t.strFileName };
                                 }
 							
-								var arrayNetworkCheckingDown = NetworkChecking();
+								NetworkChecking();
                                 t.thDownload.Start();
                                 t.thDownload.Join(1800000);
 
@@ -189,7 +189,7 @@ namespace AssistCentral
                     Singleton.vmDownload.ProgressValue = 0;
                     Singleton.vmDownload.eCurrentDownloadState = eDownloadState.INSTALLING;
                     var GuiList = TaskList.Where(x => x != null && x.oViewModel != null && x.oViewModel.oReturnDetialInfo != null && x.oViewModel.oReturnDetialInfo.ShowDownloadList != null && (x.oViewModel.oReturnDetialInfo.ShowDownloadList.Contains(4) == true || x.oViewModel.oReturnDetialInfo.ShowDownloadList.Contains(5) == true));
-                    var SilentList = TaskList.Where(x => x != null && x.oViewModel != null && x.oViewModel.oReturnDetialInfo != null && x.oViewModel.oReturnDetialInfo.ShowDownloadList != null && (x.oViewModel.oReturnDetialInfo.ShowDownloadList.Contains(4) == false && x.oViewModel.oReturnDetialInfo.ShowDownloadList.Contains(5) == false)); ;
+                    var SilentList = TaskList.Where(x => x != null && x.oViewModel != null && x.oViewModel.oReturnDetialInfo != null && x.oViewModel.oReturnDetialInfo.ShowDownloadList != null && (x.oViewModel.oReturnDetialInfo.ShowDownloadList.Contains(4) == false && x.oViewModel.oReturnDetialInfo.ShowDownloadList.Contains(5) == false));
 
                     TaskList.ForEach(obj =>
                     {
@@ -273,7 +273,7 @@ namespace AssistCentral
                             try
                             {
                                 System.Threading.Thread.Sleep(500);
-                                Singleton.vmDownload.ProgressValue = (int)(TaskList.Where(x => x.bInitFinished == true).Average(x => x.dCurrentPersent) + 0.5);
+                                Singleton.vmDownload.ProgressValue = (int)(TaskList.Where(x => x.bInitFinished == true).Average(x => x.dCurrentPercent) + 0.5);
                             }
                             catch { }
                         }
@@ -285,7 +285,7 @@ namespace AssistCentral
                             try
                             {
                                 System.Threading.Thread.Sleep(500);
-                                Singleton.vmDownload.ProgressValue = (int)(TaskList.Where(x => x.bIsFinished == true).Average(x => x.dCurrentPersent) + 0.5);
+                                Singleton.vmDownload.ProgressValue = (int)(TaskList.Where(x => x.bIsFinished == true).Average(x => x.dCurrentPercent) + 0.5);
                             }
                             catch { }
                         }
@@ -381,7 +381,7 @@ namespace AssistCentral
         public System.Threading.Thread thDownload;
         public System.Threading.ParameterizedThreadStart downloadWork;
         public System.Threading.Thread thInstall;
-        public double dCurrentPersent;
+        public double dCurrentPercent;
         public bool bIsFinished;
         public bool bIsSuccess;
         public double totalSize;
@@ -415,8 +415,8 @@ namespace AssistCentral
                     {
                         for (int i = 0; i <= 1; i++)
                         {
-                            this.dCurrentPersent = 0;
-                            if (Tool.DownLoadBinFile(this.strMainUrl, Singleton.vmMainWindow.strPath + "\\" + this.strFileName, ref this.dCurrentPersent, ref this.totalSize) == true)
+                            this.dCurrentPercent = 0;
+                            if (Tool.DownLoadBinFile(this.strMainUrl, Singleton.vmMainWindow.strPath + "\\" + this.strFileName, ref this.dCurrentPercent, ref this.totalSize) == true)
                             {
                                 if (Tool.CheckFileSizeIsCorrect(this.totalSize, Singleton.vmMainWindow.strPath + "\\" + this.strFileName) == true)
                                 { this.bIsSuccess = true; break; }
@@ -424,7 +424,7 @@ namespace AssistCentral
                             }
                             else
                             {
-                                if (Tool.DownLoadBinFile(this.strBackupUrl, Singleton.vmMainWindow.strPath + "\\" + this.strFileName, ref this.dCurrentPersent, ref this.totalSize) == true)
+                                if (Tool.DownLoadBinFile(this.strBackupUrl, Singleton.vmMainWindow.strPath + "\\" + this.strFileName, ref this.dCurrentPercent, ref this.totalSize) == true)
                                 {
                                     if (Tool.CheckFileSizeIsCorrect(this.totalSize, Singleton.vmMainWindow.strPath + "\\" + this.strFileName) == true)
                                     { this.bIsSuccess = true; break; }
@@ -455,7 +455,7 @@ namespace AssistCentral
         {
             try
             {
-                this.dCurrentPersent = 0;
+                this.dCurrentPercent = 0;
                 if (this.thInstall != null && this.thInstall.IsAlive == true)
                 {
                     this.thInstall.Abort();
@@ -477,7 +477,7 @@ namespace AssistCentral
                     {
                     }
                     this.bIsInstallFinished = true;
-                    this.dCurrentPersent = 100;
+                    this.dCurrentPercent = 100;
                 });
                 this.thInstall.IsBackground = true;
                 this.thInstall.Name = this.strFileName;

@@ -183,7 +183,7 @@ namespace AssistCentral
                 if (sv != null)
                 {
                     Singleton.vmInstallPage.IsRightEnable = sv.HorizontalOffset + 2 <= sv.ScrollableWidth;
-                    Singleton.vmInstallPage.IsLeftEanble = sv.HorizontalOffset >= 2;
+                    Singleton.vmInstallPage.IsLeftEnable = sv.HorizontalOffset >= 2;
                 }
             }
             catch { }
@@ -747,7 +747,7 @@ namespace AssistCentral
                     {
                         try
                         {
-                            PresentationSource pSource = PresentationSource.FromVisual(Application.Current.MainWindow) as PresentationSource;
+                            PresentationSource pSource = PresentationSource.FromVisual(Application.Current.MainWindow);
                             if (pSource != null)
                             {
                                 dpiX = pSource.CompositionTarget.TransformToDevice.M11;
@@ -833,7 +833,6 @@ namespace AssistCentral
                                 if (Tool.CheckFileSizeIsCorrect(dExpectSize, strPath + @"\DeviceInfo.zip"))
                                 {
                                     FileInfo fi1 = new FileInfo(strPath + @"\DeviceInfo.zip");                                   
-                                    fi1 = new FileInfo(strPath + @"\DeviceInfo.zip");
                                     if (fi1 != null && fi1.Exists)
                                     {
                                         DirectoryInfo fiOld = new DirectoryInfo(strPath + @"\DeviceInfo");

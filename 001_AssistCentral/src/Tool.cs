@@ -122,11 +122,11 @@ namespace AssistCentral
                         Arguments = command,
                         WorkingDirectory = file.Directory.FullName,
                     };
-                    Process progress = new System.Diagnostics.Process()
+                    Process process = new System.Diagnostics.Process()
                     {
                         StartInfo = info,
                     };                    
-                    return progress.Start();
+                    return process.Start();
                 }
             }
             catch (Exception ex)
@@ -160,21 +160,21 @@ namespace AssistCentral
                         info.CreateNoWindow = bIsCreateNoWindow;
                         info.WorkingDirectory = file.Directory.FullName;
                     }                    
-                    Process progress = new System.Diagnostics.Process()
+                    Process process = new System.Diagnostics.Process()
                     {
                         StartInfo = info
                     };                    
-                    progress.EnableRaisingEvents = true;
-                    bool result= progress.Start();
+                    process.EnableRaisingEvents = true;
+                    bool result= process.Start();
                     
                     if (result&& bIsNeedWait && nTimeMilliseconds == -1)
                     {
-                        progress.WaitForExit();
+                        process.WaitForExit();
                         return true;
                     }
                     else if (result && bIsNeedWait && nTimeMilliseconds > 0)
                     {
-                        return progress.WaitForExit(nTimeMilliseconds);
+                        return process.WaitForExit(nTimeMilliseconds);
                     }
                 }
             }
@@ -211,7 +211,7 @@ namespace AssistCentral
             }
         }
 
-        public static bool DownLoadBinFile(string url, string FullFileName, ref double dFilePersent, ref double dTotalFileSize)
+        public static bool DownLoadBinFile(string url, string FullFileName, ref double dFilePercent, ref double dTotalFileSize)
         {
             var method = System.Reflection.MethodInfo.GetCurrentMethod();
             try
@@ -225,16 +225,16 @@ namespace AssistCentral
             try
             {
                 WriteLog(method.ReflectedType.Name, method.Name, " Url = "+ url);
-                HttpWebRequest R = (HttpWebRequest)WebRequest.Create(url);
-                R.Proxy = null;
-                using (var webResponse = (HttpWebResponse)R.GetResponse())
+                HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
+                request.Proxy = null;
+                using (var webResponse = (HttpWebResponse)request.GetResponse())
                 {
                     var totalBytes = webResponse.ContentLength;
                     dTotalFileSize = totalBytes;                    
                     double readStreamCount = 0;
                     if (CheckFileSizeIsCorrect(dTotalFileSize, FullFileName))
                     {
-                        dFilePersent = 100;                        
+                        dFilePercent = 100;                        
                         WriteLog(method.ReflectedType.Name, method.Name, " already exist.");
                         return true;
                     }                    
@@ -253,7 +253,7 @@ namespace AssistCentral
                                 {
                                     output.Write(buffer, 0, readLength);
                                     readStreamCount += readLength;
-                                    dFilePersent = (int)((readStreamCount / (double)totalBytes) * 100.0);
+                                    dFilePercent = (int)((readStreamCount / (double)totalBytes) * 100.0);
                                     System.Threading.Thread.Sleep(12);
                                 }
 
@@ -298,7 +298,7 @@ namespace AssistCentral
             }
         }
 
-        public static bool DownLoadFtpBinFile(string url ,string FullFileName, ref double dFilePersent,ref double dTotalFileSize)
+        public static bool DownLoadFtpBinFile(string url ,string FullFileName, ref double dFilePercent,ref double dTotalFileSize)
         {
             
             try
@@ -312,7 +312,7 @@ namespace AssistCentral
                     double readStreamCount = 0;
                     if (CheckFileSizeIsCorrect(dTotalFileSize, FullFileName))
                     {
-                        dFilePersent = 100;
+                        dFilePercent = 100;
                         return true;
                     }
                     using (var input = listResponse.GetResponseStream())
@@ -329,7 +329,7 @@ namespace AssistCentral
                                 {
                                     output.Write(buffer, 0, readLength);
                                     readStreamCount += readLength;
-                                    dFilePersent = (int)((readStreamCount / (double)totalBytes) * 100.0);
+                                    dFilePercent = (int)((readStreamCount / (double)totalBytes) * 100.0);
                                     System.Threading.Thread.Sleep(50);
                                 }
 
@@ -445,9 +445,9 @@ namespace AssistCentral
                 bool bIsCheckedDone = false;
                 try
                 {
-                    if (!string.IsNullOrWhiteSpace(VersionItemVm.strSystempInstallName))
+                    if (!string.IsNullOrWhiteSpace(VersionItemVm.strSystemInstallName))
                     {
-                        List<string> strSolutionDisplayName= VersionItemVm.strSystempInstallName.Split('|').ToList();
+                        List<string> strSolutionDisplayName= VersionItemVm.strSystemInstallName.Split('|').ToList();
                         IEnumerable<InstalledApplicationInfo> oApWithVersion =list.Where(x => !string.IsNullOrWhiteSpace(x.strDisplayName) && !string.IsNullOrWhiteSpace(x.strVersion));
                         if(oApWithVersion!=null && oApWithVersion.Count() > 0)
                         {
@@ -704,10 +704,10 @@ namespace AssistCentral
                             var iDevice = (ICombineItemInfo)assemblyDeviceTemp.CreateInstance("combine.Function");
                             iDevice.Init();
                             cPackageInfo.Info = iDevice;
-                            cPackageInfo.nPackageVersion = iDevice.GetPackageVersion();
+                            cPackageInfo.strPackageVersion = iDevice.GetPackageVersion();
                             cPackageInfo.nPackageType = iDevice.GetPackageType();
                             cPackageInfo.SupportDeviceList = iDevice.GetSupportDevice();
-                            if (cPackageInfo.Info != null && !string.IsNullOrWhiteSpace(cPackageInfo.nPackageVersion) && cPackageInfo.nPackageType >0 && cPackageInfo.SupportDeviceList !=null && cPackageInfo.SupportDeviceList.Count>0)
+                            if (cPackageInfo.Info != null && !string.IsNullOrWhiteSpace(cPackageInfo.strPackageVersion) && cPackageInfo.nPackageType >0 && cPackageInfo.SupportDeviceList !=null && cPackageInfo.SupportDeviceList.Count>0)
                             {
                                 CombineList.Add(cPackageInfo);
                             }
@@ -742,10 +742,10 @@ namespace AssistCentral
                     var iDevice = (ICombineItemInfo)assemblyDeviceTemp.CreateInstance("combine.Function");
                     iDevice.Init();
                     cPackageInfoB.Info = iDevice;
-                    cPackageInfoB.nPackageVersion = iDevice.GetPackageVersion();
+                    cPackageInfoB.strPackageVersion = iDevice.GetPackageVersion();
                     cPackageInfoB.nPackageType = iDevice.GetPackageType();
                     cPackageInfoB.SupportDeviceList = iDevice.GetSupportDevice();
-                    if (cPackageInfoB.Info != null && !string.IsNullOrWhiteSpace(cPackageInfoB.nPackageVersion) && cPackageInfoB.nPackageType > 0 && cPackageInfoB.SupportDeviceList != null && cPackageInfoB.SupportDeviceList.Count > 0)
+                    if (cPackageInfoB.Info != null && !string.IsNullOrWhiteSpace(cPackageInfoB.strPackageVersion) && cPackageInfoB.nPackageType > 0 && cPackageInfoB.SupportDeviceList != null && cPackageInfoB.SupportDeviceList.Count > 0)
                     {
                         cPackageInfo = cPackageInfoB;
                     }                
@@ -1326,9 +1326,7 @@ namespace AssistCentral
                         rk.SetValue("strDownloadUrl", taskItem.oSameItemDifferenceVersion.strDownloadUrl);
                         rk.SetValue("strDownloadUrlBackUp", taskItem.oSameItemDifferenceVersion.strDownloadUrlBackUp);
                         rk.SetValue("dDownloadSize", taskItem.dDownloadSize);
-                        IList<int> strShowDownload = taskItem.oReturnDetialInfo.ShowDownloadList;
-                        string strShowDownload2 = string.Join(",", strShowDownload);
-                        rk.SetValue("strShowDownload", strShowDownload2);
+                        rk.SetValue("strShowDownload", string.Join(",", taskItem.oReturnDetialInfo.ShowDownloadList));
                         rk.SetValue("zip_name", taskItem.oReturnDetialInfo.zip_name);
                         bool bIsNeedRestart = taskItem.oReturnDetialInfo.ShowDownloadList.Contains(4) || taskItem.oReturnDetialInfo.ShowDownloadList.Contains(5);
                         rk.SetValue("strIsNeedRestart", bIsNeedRestart ? "true" : "false");

@@ -177,13 +177,13 @@ namespace AssistCentral
                 return m_oUpdateHelper;
             }
         }
-        static AssistCentral.VIEWMODEL.DownloadWindowViewModelcs m_vmDownload = null;
-        public static AssistCentral.VIEWMODEL.DownloadWindowViewModelcs vmDownload
+        static AssistCentral.VIEWMODEL.DownloadWindowViewModel m_vmDownload = null;
+        public static AssistCentral.VIEWMODEL.DownloadWindowViewModel vmDownload
         {
             get
             {
                 if (null == m_vmDownload)
-                    m_vmDownload = new VIEWMODEL.DownloadWindowViewModelcs();
+                    m_vmDownload = new VIEWMODEL.DownloadWindowViewModel();
                 return m_vmDownload;
             }
         }
@@ -213,7 +213,6 @@ namespace AssistCentral
         {
             set
             {
-                bool bValue = value;
                 try
                 {
                     RegistryKey keySetting = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\", true);
@@ -223,7 +222,7 @@ namespace AssistCentral
                         keySetting = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\", true);
                         keySetting.SetValue("bIsGaAllowToSend", "true");
                     }
-                    keySetting.SetValue("bIsGaAllowToSend", bValue.ToString());
+                    keySetting.SetValue("bIsGaAllowToSend", value.ToString());
                 }
                 catch { }
             }
@@ -445,14 +444,14 @@ namespace AssistCentral
                     // Used when neither the registry nor the locale lookup produced a tag.
                     strLanguage = CulturesHelper.getCulture().IetfLanguageTag;
                 }
-                // An unknown tag throws here, which skips both the write-back and setingCulture;
+                // An unknown tag throws here, which skips both the write-back and settingCulture;
                 // finally then supplies en-US only if the field is blank.
                 CultureInfo currentCult = new CultureInfo(strLanguage);
                 if (currentCult != null && !string.IsNullOrWhiteSpace(currentCult.Name))
                 {
                     strCurrentLanguage = currentCult.Name;
                     keyLanguage.SetValue("Language", currentCult.Name);
-                    CulturesHelper.setingCulture(currentCult);
+                    CulturesHelper.settingCulture(currentCult);
 
                 }
 
@@ -484,21 +483,21 @@ namespace AssistCentral
                 string strTempPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments) + "\\" + AppName;
                 try
                 {
-                    RegistryKey keyLanguage = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\WebInstaller", true);
+                    RegistryKey keyWebInstaller = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\WebInstaller", true);
 
-                    if (keyLanguage == null)
+                    if (keyWebInstaller == null)
                     {
                         Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DorteRo\WebInstaller");
-                        keyLanguage = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\WebInstaller", true);
-                        keyLanguage.SetValue("TempPath", System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments) + "\\" + AppName);
+                        keyWebInstaller = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\WebInstaller", true);
+                        keyWebInstaller.SetValue("TempPath", System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments) + "\\" + AppName);
                     }
 
-                    strTempPath = keyLanguage.GetValue("TempPath") as string;
+                    strTempPath = keyWebInstaller.GetValue("TempPath") as string;
 
 
-                    if (null != keyLanguage && string.IsNullOrWhiteSpace(strTempPath))
+                    if (null != keyWebInstaller && string.IsNullOrWhiteSpace(strTempPath))
                     {
-                        keyLanguage.SetValue("TempPath", System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments) + "\\" + AppName);
+                        keyWebInstaller.SetValue("TempPath", System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments) + "\\" + AppName);
                         strTempPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments) + "\\" + AppName;
                     }
                 }
@@ -514,15 +513,15 @@ namespace AssistCentral
                 try
                 {
 
-                    RegistryKey keyLanguage = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\WebInstaller", true);
-                    if (keyLanguage == null)
+                    RegistryKey keyWebInstaller = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\WebInstaller", true);
+                    if (keyWebInstaller == null)
                     {
                         Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DorteRo\WebInstaller");
-                        keyLanguage = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\WebInstaller", true);
-                        keyLanguage.SetValue("TempPath", System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments) + "\\" + AppName);
+                        keyWebInstaller = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"SOFTWARE\DorteRo\WebInstaller", true);
+                        keyWebInstaller.SetValue("TempPath", System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments) + "\\" + AppName);
                     }
 
-                    if (!string.Equals(keyLanguage.GetValue("TempPath") as string, value))
+                    if (!string.Equals(keyWebInstaller.GetValue("TempPath") as string, value))
                     {
                         DirectoryInfo fDi = new DirectoryInfo(value);
                         if (null != fDi && !fDi.Exists)
@@ -531,11 +530,11 @@ namespace AssistCentral
                         }
                         if (null != fDi)
                         {
-                            keyLanguage.SetValue("TempPath", value);
+                            keyWebInstaller.SetValue("TempPath", value);
                         }
                     }
 
-                    keyLanguage.Close();
+                    keyWebInstaller.Close();
 
                 }
                 catch
@@ -589,11 +588,11 @@ namespace AssistCentral
                     stLocalName = CulturesHelper.getCulture().IetfLanguageTag;
                 }
 
-                CultureInfo test = null;
+                CultureInfo culture = null;
 
-                TryGetCultureInfo(stLocalName, CultureInfo.CurrentCulture.IetfLanguageTag, out test);
+                TryGetCultureInfo(stLocalName, CultureInfo.CurrentCulture.IetfLanguageTag, out culture);
 
-                strLangs = test.Name;
+                strLangs = culture.Name;
             }
             catch
             {

@@ -249,20 +249,20 @@ namespace DetectBalloon
                 // A new Controller is created for every check, not kept from the previous one.
                 Singleton.DeviceControl.controller = new DorteRoProductApi.Controller();
 
-                currentDownloadList = Singleton.DeviceControl.UpdateCurrentDevcieList(SingletonBalloon.strCurrentLanguage);
+                currentDownloadList = Singleton.DeviceControl.UpdateCurrentDeviceList(SingletonBalloon.strCurrentLanguage);
                 Singleton.DeviceControl.UpdateDownloadList(ref currentDownloadList);
                
                 this.UpdateListInTask(ref currentDownloadList);
 
-                bool bIsDriverNew = currentDownloadList.Exists(x => x.DeviceTastList.Where(y => !y.bIsInstalled && y.eInstallType == InstallType.DRIVER).Count() > 0);
-                bool bIsFwNew = currentDownloadList.Exists(x => x.DeviceTastList.Where(y => !y.bIsInstalled && y.eInstallType == InstallType.FIRMWARE).Count() > 0);
+                bool bIsDriverNew = currentDownloadList.Exists(x => x.DeviceTaskList.Where(y => !y.bIsInstalled && y.eInstallType == InstallType.DRIVER).Count() > 0);
+                bool bIsFwNew = currentDownloadList.Exists(x => x.DeviceTaskList.Where(y => !y.bIsInstalled && y.eInstallType == InstallType.FIRMWARE).Count() > 0);
                 // Software counts only if it can be or already is downloaded. Software whose name
                 // contains "DorteRo Diagnosis Tool" never raises the software flag.
-                bool bIsApNew = currentDownloadList.Exists(x => x.DeviceTastList.Where(y => !y.bIsInstalled && (y.bIsEnableDownload || y.bIsDownload) && (y.eInstallType == InstallType.SOFTWARE || y.eInstallType == InstallType.UTILITY || y.eInstallType == InstallType.STREAM_ENGINE || y.eInstallType == InstallType.GAMING_UTILITY) && !y.strSoftwareName.Contains("DorteRo Diagnosis Tool")).Count() > 0);
+                bool bIsApNew = currentDownloadList.Exists(x => x.DeviceTaskList.Where(y => !y.bIsInstalled && (y.bIsEnableDownload || y.bIsDownload) && (y.eInstallType == InstallType.SOFTWARE || y.eInstallType == InstallType.UTILITY || y.eInstallType == InstallType.STREAM_ENGINE || y.eInstallType == InstallType.GAMING_UTILITY) && !y.strSoftwareName.Contains("DorteRo Diagnosis Tool")).Count() > 0);
 
                 if (bIsDriverNew || bIsFwNew || bIsApNew)
                 {
-                    var oNewDevice = currentDownloadList.First(x => x.DeviceTastList.Exists(y => !y.bIsInstalled));
+                    var oNewDevice = currentDownloadList.First(x => x.DeviceTaskList.Exists(y => !y.bIsInstalled));
                     this.PopUPMessage(bIsDriverNew, bIsFwNew, bIsApNew, oNewDevice.strProductName);
                 }
             }

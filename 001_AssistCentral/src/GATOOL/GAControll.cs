@@ -163,7 +163,7 @@ namespace GATOOL
             GALibrary.GAHeader.SetApplicationName("Assist Central");
             GALibrary.GAHeader.SetClientID(strClientID);
             GALibrary.GAHeader.SetDataSource("app");
-            GALibrary.GAHeader.SetdWindowNT_OS((int)GetWindowsVersion(), (eOS_x86x64)(Environment.Is64BitOperatingSystem ? eOS_x86x64.x64 : eOS_x86x64.x86));
+            GALibrary.GAHeader.SetdWindowNT_OS((int)GetWindowsVersion(), Environment.Is64BitOperatingSystem ? eOS_x86x64.x64 : eOS_x86x64.x86);
             GALibrary.GAHeader.SetProtocolVersion("1");
             GALibrary.GAHeader.SetTrackingID("UA-00000000-0");
             GALibrary.GAHeader.SetGeographical("AUTO");
@@ -387,10 +387,10 @@ namespace GATOOL
                     return;
                 // Sorting by name makes the same set of devices always produce the same event
                 // text.
-                var DeivcesList_Sorted = GaDeviceItemList.OrderBy(x => x.strDeviceName).ToList();
-                int totalCount = DeivcesList_Sorted.Sum(x => x.nDeviceCount);
+                var DevicesList_Sorted = GaDeviceItemList.OrderBy(x => x.strDeviceName).ToList();
+                int totalCount = DevicesList_Sorted.Sum(x => x.nDeviceCount);
                 String d_value = "";
-                foreach (var item in DeivcesList_Sorted)
+                foreach (var item in DevicesList_Sorted)
                 {
                     // Two "A" and one "B" give "A x2 + B x1 + ", trailing separator included, with
                     // index 3.
@@ -516,7 +516,6 @@ namespace GATOOL
             try
             {
                 FieldInfo[] fields = e.GetType().GetFields();
-                Type type = e.GetType();
                 foreach (FieldInfo field in fields)
                 {
                     if (field.Name != e.ToString())

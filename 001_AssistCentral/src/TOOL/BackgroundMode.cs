@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using AClass = AssistCentral.VIEWMODEL;
 using DeviceStatus;
 namespace AssistCentral.TOOL
 {
     public class BackgroundMode
     {
         public List<DeviceItem> RefreshDeviceItemList() {
-            List<DeviceItem> skresult = new List<DeviceItem>();
+            List<DeviceItem> result = new List<DeviceItem>();
             try {
                 // The device, support and OS lists are refreshed together, and in this order,
                 // because CheckOsSupport and ReplaceIdToOsName later read
@@ -25,8 +24,8 @@ namespace AssistCentral.TOOL
                         // When two connected devices share a name, only the first DeviceItem is
                         // kept. Its driver and firmware version strings are raised to the higher
                         // of the two: CheckUpdateVersion returns 1 when its first argument is newer.
-                        if (skresult != null && skresult.Exists(x => x != null && !string.IsNullOrWhiteSpace(x.strDeviceName) && x.strDeviceName.Equals(tmpDeviceItem.strDeviceName))) {
-                            DeviceItem oOriginalItem = skresult.FirstOrDefault(x => x != null && !string.IsNullOrWhiteSpace(x.strDeviceName) && x.strDeviceName.Equals(tmpDeviceItem.strDeviceName));
+                        if (result != null && result.Exists(x => x != null && !string.IsNullOrWhiteSpace(x.strDeviceName) && x.strDeviceName.Equals(tmpDeviceItem.strDeviceName))) {
+                            DeviceItem oOriginalItem = result.FirstOrDefault(x => x != null && !string.IsNullOrWhiteSpace(x.strDeviceName) && x.strDeviceName.Equals(tmpDeviceItem.strDeviceName));
                             if (Singleton.oUpdateHelper.CheckUpdateVersion(tmpDeviceItem.strDriverVersion, oOriginalItem.strDriverVersion) == 1) {
                                 oOriginalItem.strDriverVersion = tmpDeviceItem.strDriverVersion;
                             }
@@ -34,17 +33,17 @@ namespace AssistCentral.TOOL
                                 oOriginalItem.strFwVersion = tmpDeviceItem.strFwVersion;
                             }
                         } else {
-                            skresult.Add(tmpDeviceItem);
+                            result.Add(tmpDeviceItem);
                         }
                     }
                 }
             } catch {
             }
-            return skresult;
+            return result;
         }
 
-        public List<AClass.VersionItemViewModel> UpdateInstallList(List<DeviceItem> inputList) {
-            List<AClass.VersionItemViewModel> skresult = new List<AClass.VersionItemViewModel>();
+        public List<VIEWMODEL.VersionItemViewModel> UpdateInstallList(List<DeviceItem> inputList) {
+            List<VIEWMODEL.VersionItemViewModel> result = new List<VIEWMODEL.VersionItemViewModel>();
             try {
                 string strInstallListPath = "InstallList.txt";
                 if (System.IO.File.Exists(strInstallListPath)) {
@@ -60,14 +59,14 @@ namespace AssistCentral.TOOL
                                 // the OS tag is read from Singleton.oOsInfo. When oSystemInfo is
                                 // null, every entry passes the OS check.
                                 if (Singleton.oSystemInfo == null || CheckOsSupport(Singleton.oOsInfo.eTag, tmp.os)) {
-                                    AClass.VersionItemViewModel oVersionItem = new AClass.VersionItemViewModel(tmp.download_global, tmp.download_ftp, true);
+                                    VIEWMODEL.VersionItemViewModel oVersionItem = new VIEWMODEL.VersionItemViewModel(tmp.download_global, tmp.download_ftp, true);
                                     oVersionItem.oReturnDetialInfo = tmp;
                                     oVersionItem.strDate = tmp.show_date;
                                     oVersionItem.strVersionDescription = tmp.description.Replace("<br>", "\r\n").Replace("<br/>", "\r\n").Replace("<br />", "\r\n").Replace("<BR>", "\r\n").Replace("<BR/>", "\r\n").Replace("<BR />", "\r\n");
                                     oVersionItem.strProgramDescription = tmp.p_model;
                                     oVersionItem.strName = tmp.version;
                                     oVersionItem.strVersion = tmp.version;
-                                    oVersionItem.strSystempInstallName = tmp.system_install_name;
+                                    oVersionItem.strSystemInstallName = tmp.system_install_name;
                                     // A package counts as beta unless show_beta is exactly "2".
                                     // Any other value, including null, marks it as beta.
                                     oVersionItem.bIsBeta = tmp.show_beta != "2";
@@ -92,8 +91,8 @@ namespace AssistCentral.TOOL
                                     // This compares with ==, so it only stops the same object
                                     // reference from being added twice. Two entries with identical
                                     // fields are both added.
-                                    if (!skresult.Exists(x => x == oVersionItem)) {
-                                        skresult.Add(oVersionItem);
+                                    if (!result.Exists(x => x == oVersionItem)) {
+                                        result.Add(oVersionItem);
                                     }
                                 }
                             }
@@ -102,19 +101,19 @@ namespace AssistCentral.TOOL
                 }
             } catch {
             }
-            return skresult;
+            return result;
         }
 
-        public List<AClass.TaskItemViewModel> exchangeToTaskItem(List<DeviceItem> inputList, List<AClass.VersionItemViewModel> installTargetList, List<InstalledApplicationInfo> installedApplicationList) {
-            List<AClass.TaskItemViewModel> skresult = new List<AClass.TaskItemViewModel>();
+        public List<VIEWMODEL.TaskItemViewModel> exchangeToTaskItem(List<DeviceItem> inputList, List<VIEWMODEL.VersionItemViewModel> installTargetList, List<InstalledApplicationInfo> installedApplicationList) {
+            List<VIEWMODEL.TaskItemViewModel> result = new List<VIEWMODEL.TaskItemViewModel>();
             try {
                 foreach (DeviceItem deviceVm in inputList) {
                     // Small category 10–19 marks a driver. Entries with big category 4 are
                     // excluded here because they are handled by the combined-package loop. Only
                     // the first element of each category list is checked.
-                    foreach (AClass.VersionItemViewModel tmpDriverVersionVm in installTargetList.Where(x => x.oReturnDetialInfo.p_id == deviceVm.nDeviceWebId.ToString() && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 10 && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() <= 19 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4)) {
+                    foreach (VIEWMODEL.VersionItemViewModel tmpDriverVersionVm in installTargetList.Where(x => x.oReturnDetialInfo.p_id == deviceVm.nDeviceWebId.ToString() && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 10 && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() <= 19 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4)) {
                         if (tmpDriverVersionVm != null) {
-                            AClass.TaskItemViewModel tmpItem = new AClass.TaskItemViewModel();
+                            VIEWMODEL.TaskItemViewModel tmpItem = new VIEWMODEL.TaskItemViewModel();
                             tmpItem.oSameItemDifferenceVersionList.Add(tmpDriverVersionVm);
                             tmpItem.oSameItemDifferenceVersion = tmpDriverVersionVm;
                             // Driver versions are compared only when the installed driver's
@@ -123,29 +122,29 @@ namespace AssistCentral.TOOL
                             // to 1, so every matching package becomes a driver task.
                             if ((deviceVm != null && !string.IsNullOrWhiteSpace(deviceVm.strDriverProviderName) && deviceVm.strDriverProviderName.ToLower().Contains("dortero") ? Singleton.oUpdateHelper.CheckUpdateVersion(tmpDriverVersionVm.strVersion, deviceVm.strDriverVersion) : 1) > 0) {
                                 tmpItem.oReturnDetialInfo = tmpDriverVersionVm.oReturnDetialInfo;
-                                tmpItem.eInstallType = AClass.InstallType.DRIVER;
+                                tmpItem.eInstallType = VIEWMODEL.InstallType.DRIVER;
                                 tmpItem.strDeviceName = deviceVm.strDeviceName;
                                 tmpItem.strProductName = deviceVm.strProductName;
                                 tmpItem.strSoftwareName = tmpItem.strDeviceName + " Driver";
-                                skresult.Add(tmpItem);
+                                result.Add(tmpItem);
                             }
                         }
                     }
                     // Small category 20–29 marks firmware. A firmware task is added only when the
                     // package version compares newer than the device's current firmware version.
-                    foreach (AClass.VersionItemViewModel tmpFwVersionVm in installTargetList.Where(x => x.oReturnDetialInfo.p_id == deviceVm.nDeviceWebId.ToString() && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 20 && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() <= 29 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4)) {
+                    foreach (VIEWMODEL.VersionItemViewModel tmpFwVersionVm in installTargetList.Where(x => x.oReturnDetialInfo.p_id == deviceVm.nDeviceWebId.ToString() && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 20 && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() <= 29 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4)) {
                         if (tmpFwVersionVm != null) {
-                            AClass.TaskItemViewModel tmpItem = new AClass.TaskItemViewModel();
+                            VIEWMODEL.TaskItemViewModel tmpItem = new VIEWMODEL.TaskItemViewModel();
                             tmpItem.oSameItemDifferenceVersionList.Add(tmpFwVersionVm);
                             tmpItem.oSameItemDifferenceVersion = tmpFwVersionVm;
                             tmpItem.bIsSelected = true;
                             if (Singleton.oUpdateHelper.CheckUpdateVersion(tmpFwVersionVm.strVersion, deviceVm.strFwVersion) > 0) {
-                                tmpItem.eInstallType = AClass.InstallType.FIRMWARE;
+                                tmpItem.eInstallType = VIEWMODEL.InstallType.FIRMWARE;
                                 tmpItem.strDeviceName = deviceVm.strDeviceName;
                                 tmpItem.strProductName = deviceVm.strProductName;
                                 tmpItem.strSoftwareName = "Firmware " + tmpFwVersionVm.strVersion;
                                 tmpItem.oReturnDetialInfo = tmpFwVersionVm.oReturnDetialInfo;
-                                skresult.Add(tmpItem);
+                                result.Add(tmpItem);
                             }
                         }
                     }
@@ -154,9 +153,9 @@ namespace AssistCentral.TOOL
                     // install type is then chosen by the first matching rule: 70–79 is a stream
                     // engine, download type 2 or 90–99 is software, 50–59 is a gaming utility, and
                     // anything else is a utility.
-                    foreach (AClass.VersionItemViewModel tmpBoxVersionVm in installTargetList.Where(x => x.oReturnDetialInfo.p_id == deviceVm.nDeviceWebId.ToString() && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 30 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4)) {
+                    foreach (VIEWMODEL.VersionItemViewModel tmpBoxVersionVm in installTargetList.Where(x => x.oReturnDetialInfo.p_id == deviceVm.nDeviceWebId.ToString() && x.oReturnDetialInfo.SmallCategoryList.FirstOrDefault() >= 30 && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() != 4)) {
                         if (tmpBoxVersionVm != null) {
-                            AClass.TaskItemViewModel tmpItem = new AClass.TaskItemViewModel();
+                            VIEWMODEL.TaskItemViewModel tmpItem = new VIEWMODEL.TaskItemViewModel();
                             tmpItem.oSameItemDifferenceVersionList.Add(tmpBoxVersionVm);
                             tmpItem.oSameItemDifferenceVersion = tmpBoxVersionVm;
                             tmpItem.bIsSelected = true;
@@ -165,28 +164,28 @@ namespace AssistCentral.TOOL
                             // CheckAPVersion produces a task.
                             if (tmpCheckCode != -1 && tmpCheckCode != 0) {
                                 if (tmpBoxVersionVm.oReturnDetialInfo.SmallCategoryList.Exists(x => x >= 70 && x <= 79)) {
-                                    tmpItem.eInstallType = AClass.InstallType.STREAM_ENGINE;
+                                    tmpItem.eInstallType = VIEWMODEL.InstallType.STREAM_ENGINE;
                                 } else if (tmpBoxVersionVm.oReturnDetialInfo.ShowDownloadList.Contains(2) || tmpBoxVersionVm.oReturnDetialInfo.SmallCategoryList.Exists(x => x >= 90 && x <= 99)) {
-                                    tmpItem.eInstallType = AClass.InstallType.SOFTWARE;
+                                    tmpItem.eInstallType = VIEWMODEL.InstallType.SOFTWARE;
                                 } else if (tmpBoxVersionVm.oReturnDetialInfo.SmallCategoryList.Exists(x => x >= 50 && x <= 59)) {
-                                    tmpItem.eInstallType = AClass.InstallType.GAMING_UTILITY;
+                                    tmpItem.eInstallType = VIEWMODEL.InstallType.GAMING_UTILITY;
                                 } else {
-                                    tmpItem.eInstallType = AClass.InstallType.UTILITY;
+                                    tmpItem.eInstallType = VIEWMODEL.InstallType.UTILITY;
                                 }
                                 tmpItem.strProductName = deviceVm.strProductName;
                                 tmpItem.strDeviceName = deviceVm.strDeviceName;
                                 tmpItem.strSoftwareName = tmpBoxVersionVm.strDownloadName;
                                 tmpItem.oReturnDetialInfo = tmpBoxVersionVm.oReturnDetialInfo;
-                                skresult.Add(tmpItem);
+                                result.Add(tmpItem);
                             }
                         }
                     }
                     
                     // Big category 4 marks a combined package. Its install state is read from the
                     // package folder after the display name is set to the device's PnP ID.
-                    foreach (AClass.VersionItemViewModel tmpVersionVm in installTargetList.Where(x => x.oReturnDetialInfo.p_id == deviceVm.nDeviceWebId.ToString() && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() == 4)) {
+                    foreach (VIEWMODEL.VersionItemViewModel tmpVersionVm in installTargetList.Where(x => x.oReturnDetialInfo.p_id == deviceVm.nDeviceWebId.ToString() && x.oReturnDetialInfo.BigCategoryList.FirstOrDefault() == 4)) {
                         if (tmpVersionVm != null) {
-                            AClass.TaskItemViewModel tmpItem = new AClass.TaskItemViewModel(deviceVm.mDeviceStatusInfo.PnPID);
+                            VIEWMODEL.TaskItemViewModel tmpItem = new VIEWMODEL.TaskItemViewModel(deviceVm.mDeviceStatusInfo.PnPID);
                             tmpItem.oSameItemDifferenceVersionList.Add(tmpVersionVm);
                             tmpItem.oSameItemDifferenceVersion = tmpVersionVm;
                             tmpItem.bIsSelected = true;
@@ -198,12 +197,12 @@ namespace AssistCentral.TOOL
                                 // Only state 1 or a state below -1 queues the package as a
                                 // software task. Any other non-zero state is ignored.
                                 if (tmpCheckCode == 1 || tmpCheckCode < -1) {
-                                    tmpItem.eInstallType = AClass.InstallType.SOFTWARE;
+                                    tmpItem.eInstallType = VIEWMODEL.InstallType.SOFTWARE;
                                     tmpItem.strDeviceName = deviceVm.strDeviceName;
                                     tmpItem.strProductName = deviceVm.strProductName;
                                     tmpItem.strSoftwareName = tmpVersionVm.strDownloadName;
                                     tmpItem.oReturnDetialInfo = tmpVersionVm.oReturnDetialInfo;
-                                    skresult.Add(tmpItem);
+                                    result.Add(tmpItem);
                                 }
                             }
                         }
@@ -211,13 +210,13 @@ namespace AssistCentral.TOOL
                 }
             } catch {
             }
-            return skresult;
+            return result;
         }
 
-        public void ExecuteInstall(List<AClass.TaskItemViewModel> taskList) {
+        public void ExecuteInstall(List<VIEWMODEL.TaskItemViewModel> taskList) {
             try {
-                foreach (AClass.TaskItemViewModel oTaskItem in taskList) {
-                    AClass.TaskItemViewModel curTaskItem = oTaskItem;
+                foreach (VIEWMODEL.TaskItemViewModel oTaskItem in taskList) {
+                    VIEWMODEL.TaskItemViewModel curTaskItem = oTaskItem;
                     if (curTaskItem != null) {
                         // These values are computed before any install runs. A null download URL
                         // throws here and ends the whole remaining loop through the outer catch,
@@ -265,7 +264,6 @@ namespace AssistCentral.TOOL
             bool bResult = false;
             strExMessage = "";
             strResultList = new List<DorteRoProductApi.cSupportOsType>();
-            List<string> strTempList = new List<string>();
             try {
                 string strFilePath = "os.txt";
                 if (System.IO.File.Exists(strFilePath)) {
@@ -287,7 +285,6 @@ namespace AssistCentral.TOOL
             bool bResult = false;
             strExMessage = "";
             strResultList = new List<DorteRoProductApi.cSupportProduct>();
-            List<string> strTempList = new List<string>();
             try {
                 string strFilePath = "SupportList.txt";
                 if (System.IO.File.Exists(strFilePath)) {
@@ -305,7 +302,7 @@ namespace AssistCentral.TOOL
 
         #region InitVersionListSetting
         private string ReplaceIdToOsName(string strId) {
-            string skresult = "";
+            string result = "";
             try {
                 // OS ids are matched as exact strings after splitting on commas, so "1, 2" leaves
                 // " 2" unmatched. Spaces are removed from each matched name. For example, ids
@@ -315,23 +312,23 @@ namespace AssistCentral.TOOL
                 var oData = SingletonBackground.oOsList.Join(strTempList, x => x.id, y => y, (x, y) => new { key = x.id, value = x.os }).ToList();
                 if (oData != null) {
                     foreach (var tmp in oData) {
-                        skresult += tmp.value.Replace(" ", "") + ",";
+                        result += tmp.value.Replace(" ", "") + ",";
                     }
                     // Removes the trailing comma. If nothing matched, Last() throws on the empty
                     // string and the catch returns "".
-                    if (skresult.Last().Equals(',')) {
-                        skresult = skresult.Substring(0, skresult.Length - 1);
+                    if (result.Last().Equals(',')) {
+                        result = result.Substring(0, result.Length - 1);
                     }
                 }
             } catch (Exception) {
             }
-            return skresult;
+            return result;
         }
         #endregion
 
         #region CheckCurrentOSIsSupported
         private bool CheckOsSupport(OS_ENUM eCurrentOs, string strSupportId) {
-            bool skresult = false;
+            bool result = false;
             try {
                 List<string> strIdArray = strSupportId.Split(',').ToList();
                 string strCurrentWindowsVersion = "";
@@ -369,12 +366,11 @@ namespace AssistCentral.TOOL
                 // bit tag unless that tag is empty. For Windows 11 the bit tag is empty, so any
                 // Windows 11 entry matches. An OS_ENUM value outside the switch leaves the Windows
                 // tag empty, so the result is false.
-                skresult = !string.IsNullOrWhiteSpace(strCurrentWindowsVersion) && oData != null && oData.Count > 0 && oData.Exists(x => x != null && x.value.ToLower().Contains(strCurrentWindowsVersion.ToLower()) && (string.IsNullOrWhiteSpace(strCurrentBits) || x.value.ToLower().Contains(strCurrentBits.ToLower())));
+                result = !string.IsNullOrWhiteSpace(strCurrentWindowsVersion) && oData != null && oData.Count > 0 && oData.Exists(x => x != null && x.value.ToLower().Contains(strCurrentWindowsVersion.ToLower()) && (string.IsNullOrWhiteSpace(strCurrentBits) || x.value.ToLower().Contains(strCurrentBits.ToLower())));
 
-            } catch (Exception ex) {
-                string strMassage = ex.Message;
+            } catch (Exception) {
             }
-            return skresult;
+            return result;
         }
         #endregion
     }

@@ -58,7 +58,7 @@ namespace AssistCentral.TOOL
                     string strDeviceName = "";
                     string strProductName = "";
                     int deviceId = -1;
-                    GetDeviecInfo(rxVenDevSubsysMatch.Value, SingletonBackground.oSupportProductList, ref deviceId, ref strDeviceName, ref strProductName);
+                    GetDeviceInfo(rxVenDevSubsysMatch.Value, SingletonBackground.oSupportProductList, ref deviceId, ref strDeviceName, ref strProductName);
                     this.strDeviceName = strDeviceName;
                     this.strProductName = strProductName;
                     this.nDeviceWebId = deviceId;
@@ -68,7 +68,7 @@ namespace AssistCentral.TOOL
                     string strDeviceName = "";
                     string strProductName = "";
                     int deviceId = -1;
-                    GetDeviecInfo(rxVenDevMatch.Value, SingletonBackground.oSupportProductList, ref deviceId, ref strDeviceName, ref strProductName);
+                    GetDeviceInfo(rxVenDevMatch.Value, SingletonBackground.oSupportProductList, ref deviceId, ref strDeviceName, ref strProductName);
                     this.strDeviceName = strDeviceName;
                     this.strProductName = strProductName;
                     this.nDeviceWebId = deviceId;
@@ -78,7 +78,7 @@ namespace AssistCentral.TOOL
                     string strDeviceName = "";
                     string strProductName = "";
                     int deviceId = -1;
-                    GetDeviecInfo(rxVidSubsysMatch.Value, SingletonBackground.oSupportProductList, ref deviceId, ref strDeviceName, ref strProductName);
+                    GetDeviceInfo(rxVidSubsysMatch.Value, SingletonBackground.oSupportProductList, ref deviceId, ref strDeviceName, ref strProductName);
                     this.strDeviceName = strDeviceName;
                     this.strProductName = strProductName;
                     this.nDeviceWebId = deviceId;
@@ -88,7 +88,7 @@ namespace AssistCentral.TOOL
                     string strDeviceName = "";
                     string strProductName = "";
                     int deviceId = -1;
-                    GetDeviecInfo(rxVidMatch.Value, SingletonBackground.oSupportProductList, ref deviceId, ref strDeviceName, ref strProductName);
+                    GetDeviceInfo(rxVidMatch.Value, SingletonBackground.oSupportProductList, ref deviceId, ref strDeviceName, ref strProductName);
                     this.strDeviceName = strDeviceName;
                     this.strProductName = strProductName;
                     this.nDeviceWebId = deviceId;
@@ -162,7 +162,7 @@ namespace AssistCentral.TOOL
             try
             {
                 //"vid_1234&pid_5678"
-                var pidPlaceHoldAry = strVidPid.ToLower().Split('&').ToArray();
+                var pidPlaceHoldAry = strVidPid.ToLower().Split('&');
                 if (pidPlaceHoldAry.Count() == 2)
                 {
                     if (pidPlaceHoldAry[0].Contains("vid_") ||
@@ -222,7 +222,7 @@ namespace AssistCentral.TOOL
         /// entries. The first hit in list order wins. On a blank key or no match, name and model
         /// come back as "" and the id keeps the value passed in.
         /// </summary>
-        bool GetDeviecInfo(string strPnpid, List<cSupportProduct> strSupportProductList, ref int _nDeviceId, ref string _strDeviceName, ref string _strProductName)
+        bool GetDeviceInfo(string strPnpid, List<cSupportProduct> strSupportProductList, ref int _nDeviceId, ref string _strDeviceName, ref string _strProductName)
         {
             bool bSuccess = false;
             _strDeviceName = "";

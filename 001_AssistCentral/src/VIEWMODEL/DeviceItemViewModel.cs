@@ -57,11 +57,6 @@ namespace AssistCentral.VIEWMODEL
                 m_strPnpid = Singleton.strTestPnpid;
             }
 
-            try
-            {
-            }
-            catch { 
-            }
 
             #region Get Device Name
 
@@ -162,12 +157,6 @@ namespace AssistCentral.VIEWMODEL
                 {
                     if (m_strFwVersion == "error" || string.IsNullOrWhiteSpace(m_strFwVersion))
                     {
-                        try
-                        {
-                        }
-                        catch
-                        {
-                        }
 
                         ushort vid = 0;
                         ushort pid = 0;
@@ -187,12 +176,6 @@ namespace AssistCentral.VIEWMODEL
                     {
                         m_strFwVersion = _DeviceInfoVer.GetFirmwareVersion(m_strPnpid);
 
-                        try
-                        {
-                        }
-                        catch
-                        {
-                        }
 
                         if (m_strFwVersion != "error" && !string.IsNullOrWhiteSpace(m_strFwVersion))
                         {
@@ -209,12 +192,6 @@ namespace AssistCentral.VIEWMODEL
                     m_strFwVersion = "0.0.0.0";
                 }
 
-            }
-            try
-            {
-            }
-            catch
-            {
             }
             try
             {
@@ -402,7 +379,6 @@ namespace AssistCentral.VIEWMODEL
                     {
                         try
                         {
-                            Directory.GetCurrentDirectory();
                             Directory.CreateDirectory(ImagePath);
                             #region Download image
 
@@ -557,7 +533,7 @@ namespace AssistCentral.VIEWMODEL
         /// <summary>
         /// Always the catalogue or helper name, never the Japanese replacement.
         /// </summary>
-        public String getOrginalName()
+        public String getOriginalName()
         {
             return this.m_strDeviceName;
         }
@@ -694,16 +670,16 @@ namespace AssistCentral.VIEWMODEL
         }
 
 
-        private List<TaskItemViewModel> m_DeviceTastList;
-        public List<TaskItemViewModel> DeviceTastList
+        private List<TaskItemViewModel> m_DeviceTaskList;
+        public List<TaskItemViewModel> DeviceTaskList
         {
             get
             {
-                if (m_DeviceTastList == null)
+                if (m_DeviceTaskList == null)
                 {
-                    m_DeviceTastList = new List<TaskItemViewModel>();
+                    m_DeviceTaskList = new List<TaskItemViewModel>();
                 }
-                return m_DeviceTastList;
+                return m_DeviceTaskList;
             }
         }
         #endregion
@@ -720,11 +696,11 @@ namespace AssistCentral.VIEWMODEL
             {
                 var newDeviceItemVm = this.MemberwiseClone() as DeviceItemViewModel;
                 List<TaskItemViewModel> list = new List<TaskItemViewModel>();
-                foreach (var item in this.DeviceTastList)
+                foreach (var item in this.DeviceTaskList)
                 {
                     list.Add(item.CloneTaskItemVm());
                 }
-                newDeviceItemVm.m_DeviceTastList = list;
+                newDeviceItemVm.m_DeviceTaskList = list;
                 return newDeviceItemVm;
             }
             catch {

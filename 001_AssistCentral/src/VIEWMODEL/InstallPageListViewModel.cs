@@ -20,7 +20,7 @@ namespace AssistCentral.VIEWMODEL
     private ObservableCollection<TaskItemViewModel> m_oInstallItemList = new ObservableCollection<TaskItemViewModel>();
 
     private bool m_IsRightEnable = true;
-    private bool m_IsLeftEanble = true;
+    private bool m_IsLeftEnable = true;
 
     public ObservableCollection<DeviceItemViewModel> oDeviceItemList
     {
@@ -53,7 +53,7 @@ namespace AssistCentral.VIEWMODEL
             // The arrow flags read the list's count, so they are re-raised whenever the list
             // object changes.
             OnPropertyChanged("oDeviceItemList");
-            OnPropertyChanged("IsLeftEanble");
+            OnPropertyChanged("IsLeftEnable");
             OnPropertyChanged("IsRightEnable");
         }
     }
@@ -63,7 +63,7 @@ namespace AssistCentral.VIEWMODEL
     /// </summary>
     private void OnoDeviceCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
     {
-        OnPropertyChanged("IsLeftEanble");
+        OnPropertyChanged("IsLeftEnable");
         OnPropertyChanged("IsRightEnable");
     }
     public DeviceItemViewModel oDeviceItem
@@ -76,7 +76,7 @@ namespace AssistCentral.VIEWMODEL
         {
             m_oDeviceItem = value;
             OnPropertyChanged("oDeviceItem");
-            OnPropertyChanged("IsLeftEanble");
+            OnPropertyChanged("IsLeftEnable");
             OnPropertyChanged("IsRightEnable");
         }
     }
@@ -118,7 +118,7 @@ namespace AssistCentral.VIEWMODEL
         set
         {
             m_nDeviceItemIndex = value;
-            OnPropertyChanged("IsLeftEanble");
+            OnPropertyChanged("IsLeftEnable");
             OnPropertyChanged("IsRightEnable");
         }
     }
@@ -174,7 +174,7 @@ namespace AssistCentral.VIEWMODEL
         }
     }
     
-    public bool IsLeftEanble
+    public bool IsLeftEnable
     {
         get
         {
@@ -184,12 +184,12 @@ namespace AssistCentral.VIEWMODEL
                 return false;
             }
 
-            return m_IsLeftEanble;
+            return m_IsLeftEnable;
         }
         set
         {
-            m_IsLeftEanble = value;
-            OnPropertyChanged("IsLeftEanble");
+            m_IsLeftEnable = value;
+            OnPropertyChanged("IsLeftEnable");
         }
     }
 
@@ -268,13 +268,13 @@ namespace AssistCentral.VIEWMODEL
                 // task list.
                 foreach (var o in oDeviceItemList)
                 {
-                    if (o != null && o.bIsSelected && o.DeviceTastList != null && o.DeviceTastList.Count > 0)
+                    if (o != null && o.bIsSelected && o.DeviceTaskList != null && o.DeviceTaskList.Count > 0)
                     {
-                        lock (o.DeviceTastList)
+                        lock (o.DeviceTaskList)
                         {
                             try
                             {
-                                foreach (var oTask in o.DeviceTastList)
+                                foreach (var oTask in o.DeviceTaskList)
                                 {
                                     if (oTask != null)
                                     {
@@ -409,7 +409,7 @@ namespace AssistCentral.VIEWMODEL
                     // A new controller is created for each refresh, so a scan never reuses state
                     // from a previous one.
                     Singleton.DeviceControl.controller = new DorteRoProductApi.Controller();
-                    CurrentDownloadList = Singleton.DeviceControl.UpdateCurrentDevcieList(Singleton.strCurrentLanguage);
+                    CurrentDownloadList = Singleton.DeviceControl.UpdateCurrentDeviceList(Singleton.strCurrentLanguage);
                     Singleton.DeviceControl.UpdateDownloadList(ref CurrentDownloadList);
                     if (Application.Current != null)
                     {
@@ -438,7 +438,7 @@ namespace AssistCentral.VIEWMODEL
                         {
                             bShowNoTask = false;
                         }
-                        else if (oDeviceItemList.FirstOrDefault(x => x.DeviceTastList != null && x.DeviceTastList.Count() > 0) != null)
+                        else if (oDeviceItemList.FirstOrDefault(x => x.DeviceTaskList != null && x.DeviceTaskList.Count() > 0) != null)
                         {
                             bShowNoTask = false;
                         }

@@ -76,7 +76,7 @@ namespace AssistCentral.VIEWMODEL
                     return false;
                 }
 
-                var oSlectedItem = Singleton.vmInstallPage.oInstallItemList.FirstOrDefault(x => x.bIsSelected);
+                var oSelectedItem = Singleton.vmInstallPage.oInstallItemList.FirstOrDefault(x => x.bIsSelected);
 
                 var oNotInitFinished = Singleton.vmInstallPage.oInstallItemList.Where(x=>
                         x.bIsSelected
@@ -86,7 +86,7 @@ namespace AssistCentral.VIEWMODEL
                 bool bIsNotInitFinishedExist = oNotInitFinished != null
                     && oNotInitFinished.Count() > 0;
 
-                return oSlectedItem != null && !bIsNotInitFinishedExist;
+                return oSelectedItem != null && !bIsNotInitFinishedExist;
             }
         }
 
@@ -151,22 +151,22 @@ namespace AssistCentral.VIEWMODEL
         public void UpdateTotalSize()
         {
             dTotalSize_FullVersion = 0;
-            double t = 0;
+            double dTotalMByte = 0;
             try
             {
-                foreach (var ff in Singleton.vmInstallPage.oInstallItemList)
+                foreach (var oTask in Singleton.vmInstallPage.oInstallItemList)
                 {
-                    if (ff != null && ff.bIsSelected && !ff.bIsDownload)
+                    if (oTask != null && oTask.bIsSelected && !oTask.bIsDownload)
                     {
-                        dTotalSize_FullVersion += ff.dDownloadSize;
-                        t += ff.dDownloadSize / 1048576.0;
+                        dTotalSize_FullVersion += oTask.dDownloadSize;
+                        dTotalMByte += oTask.dDownloadSize / 1048576.0;
                     }
                 }
             }
             catch(Exception)
             {
             }
-            dTotalDownloadSize = t;
+            dTotalDownloadSize = dTotalMByte;
             OnPropertyChanged("bIsEnableToClickDownLoadBtn");
         }
     }

@@ -37,7 +37,7 @@ namespace AssistCentral.VIEWMODEL
                 if (value == null)
                     return;
                 CultureInfo culture = (CultureInfo)value.Tag;
-                CulturesHelper.setingCulture(culture);
+                CulturesHelper.settingCulture(culture);
                 Singleton.strCurrentLanguage = culture.Name;
                 using (RegistryKey key = Registry.CurrentUser.CreateSubKey(@"SOFTWARE\DorteRo\WebInstaller"))
                 {

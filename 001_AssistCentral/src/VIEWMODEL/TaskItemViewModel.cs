@@ -346,9 +346,7 @@ namespace AssistCentral.VIEWMODEL
 
         public TaskItemViewModel CloneTaskItemVm()
         {
-            var oItemClone  = Clone() as TaskItemViewModel;
-
-            return oItemClone;
+            return Clone() as TaskItemViewModel;
         }
 
         public object Clone()

@@ -72,14 +72,14 @@ namespace AssistCentral.VIEWMODEL
                     // Takes the last path segment and drops its extension: .../Foo_Bar.exe gives
                     // "Foo Bar". Replace removes every occurrence of the extension text, not only
                     // the last one.
-                    var t = strDownloadUrl.Split('/').LastOrDefault();
-                    if(t != null)
+                    var strFileName = strDownloadUrl.Split('/').LastOrDefault();
+                    if(strFileName != null)
                     {
 
-                        t = t.Replace("." + t.Split('.').LastOrDefault(),"");
+                        strFileName = strFileName.Replace("." + strFileName.Split('.').LastOrDefault(),"");
                     }
 
-                    strDownloadName = t;
+                    strDownloadName = strFileName;
 
                     if(!string.IsNullOrWhiteSpace(strDownloadName))
                     {
@@ -137,14 +137,14 @@ namespace AssistCentral.VIEWMODEL
             }
         }
 
-        private string m_strSystempInstallName = "";
-        public string strSystempInstallName
+        private string m_strSystemInstallName = "";
+        public string strSystemInstallName
         {
-            get { return m_strSystempInstallName; }
+            get { return m_strSystemInstallName; }
             set
             {
-                m_strSystempInstallName = value;
-                OnPropertyChanged("strSystempInstallName");
+                m_strSystemInstallName = value;
+                OnPropertyChanged("strSystemInstallName");
             }
         }
 
@@ -253,10 +253,7 @@ namespace AssistCentral.VIEWMODEL
             {
                 Thread.Sleep(500);
             }
-            var oItemClone = Clone() as VersionItemViewModel;
-            
-
-            return oItemClone;
+            return Clone() as VersionItemViewModel;
         }
 
         public object Clone()

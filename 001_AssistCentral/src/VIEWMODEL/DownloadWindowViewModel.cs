@@ -3,7 +3,7 @@ namespace AssistCentral.VIEWMODEL
     /// <summary>
     /// DownloadControle's state: the overall progress (0-100) and the current step.
     /// </summary>
-    public class DownloadWindowViewModelcs : BasicViewModel
+    public class DownloadWindowViewModel : BasicViewModel
     {
         private int m_nProgressValue;
         public int ProgressValue
