@@ -63,12 +63,12 @@ namespace AssistCentral
                 Singleton.vmDownload.eCurrentDownloadState = eDownloadState.DOWNLOADING;
 
                 List<TaskItemViewModel> TaskList = Singleton.vmInstallPage.oInstallItemList.Where(x => x.bIsSelected == true).ToList();
-                List<DownloadInfoList> DownloadInfoList = new List<DownloadInfoList>();
+                List<DownloadInfo> DownloadInfoList = new List<DownloadInfo>();
                 foreach (var task in TaskList)
                 {
                     if (task.bIsSelected == true)
                     {
-                        DownloadInfoList oInfo = new DownloadInfoList(task);
+                        DownloadInfo oInfo = new DownloadInfo(task);
                         DownloadInfoList.Add(oInfo);
                     }
                 }
@@ -176,7 +176,7 @@ namespace AssistCentral
             this.thDownload.Start();
         }
 
-        private void InstallStart(List<DownloadInfoList> TaskList)
+        private void InstallStart(List<DownloadInfo> TaskList)
         {
             if (this.thInstall != null && this.thInstall.IsAlive == true)
             {
@@ -254,7 +254,7 @@ namespace AssistCentral
             this.thInstall.Start();
         }
 
-        private void ProgressValueUpdate(eDownloadState eState, List<DownloadInfoList> TaskList)
+        private void ProgressValueUpdate(eDownloadState eState, List<DownloadInfo> TaskList)
         {
             if (TaskList == null || TaskList.Count <= 0) { return; }
             try
@@ -372,7 +372,7 @@ namespace AssistCentral
 
     }
 
-    public class DownloadInfoList
+    public class DownloadInfo
     {
         public AssistCentral.VIEWMODEL.TaskItemViewModel oViewModel;
         public string strMainUrl = "";
@@ -389,7 +389,7 @@ namespace AssistCentral
         public bool bIsInstallFinished;
         public bool bIsInstallSuccess;
 
-        public DownloadInfoList(TaskItemViewModel _task)
+        public DownloadInfo(TaskItemViewModel _task)
         {
             try
             {
