@@ -148,8 +148,10 @@ namespace GATOOL
                 });
                 bCanAdd = false;
                 cts.Cancel(false);
+                // The cancel or the marker ends the loop; waiting for it, instead of aborting it
+                // inside TryTake, leaves the queue whole for the next Start.
                 if (dispatchThread != null && dispatchThread.IsAlive)
-                    dispatchThread.Abort();
+                    dispatchThread.Join();
                 dispatchThread = null;
                 bisRun = false;
             }
