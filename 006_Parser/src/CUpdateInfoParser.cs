@@ -750,9 +750,9 @@ namespace Parser
         /// Returns the text between "description":" and the next ","download_global":". If either
         /// marker is missing, the whole input is returned unchanged.
         /// </summary>
-        public string GetDescription(string strOrginalText)
+        public string GetDescription(string strOriginalText)
         {
-            string description = strOrginalText;
+            string description = strOriginalText;
             try
             {
                 // Look for the starting pattern
